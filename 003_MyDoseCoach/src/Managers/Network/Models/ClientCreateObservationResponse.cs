@@ -1,0 +1,20 @@
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace MyDoseCoach.Managers.Network.Models
+{
+    public class ClientCreateObservationResponse : BaseMDCResponse
+    {
+        [JsonProperty("data")]
+        public ClientCreateObservationRequest[] observationRequests { get; set; }
+
+        /// <summary>
+        /// Throws if the response had no "data" array.
+        /// </summary>
+        [JsonIgnore]
+        public ClientCreateObservationRequest FirstElement
+        {
+            get => observationRequests.FirstOrDefault();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+
+namespace MyDoseCoach.UI.Controls
+{
+
+    /// <summary>
+    /// Behaves exactly as Label; only the type itself differs.
+    /// </summary>
+    public class LabelHtml : Label
+    {
+        public LabelHtml()
+        {
+        }
+    }
+}

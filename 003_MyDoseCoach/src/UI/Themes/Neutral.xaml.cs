@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MyDoseCoach.UI.Themes
+{
+    [XamlFilePath("UI/Themes/Neutral.xaml")]
+    public partial class Neutral : ResourceDictionary
+    {
+        public Neutral()
+        {
+            // Loads the keys from the XAML file; without this call the theme stays empty.
+            InitializeComponent();
+        }
+    }
+}

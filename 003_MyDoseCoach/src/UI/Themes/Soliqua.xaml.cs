@@ -1,0 +1,17 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace MyDoseCoach.UI.Themes
+{
+    [XamlFilePath("UI/Themes/Soliqua.xaml")]
+    public partial class Soliqua : ResourceDictionary
+    {
+        /// <summary>
+        /// Defines the same keys as Neutral, so either theme can stand in for the other.
+        /// </summary>
+        public Soliqua()
+        {
+            InitializeComponent();
+        }
+    }
+}
