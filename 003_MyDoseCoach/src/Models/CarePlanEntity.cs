@@ -1,5 +1,5 @@
 using MyDoseCoach.Extensions;
-using MyDoseCoach.Managers.Database.DataSource;
+using static MyDoseCoach.Managers.Database.DataSource;
 using System;
 using SQLite;
 

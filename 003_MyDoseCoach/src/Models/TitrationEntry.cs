@@ -291,5 +291,22 @@ namespace MyDoseCoach.Models
 
             await App.MDCDatabase.SaveTitrationEntry(entry);
         }
+    
+        /// <summary>
+        /// The reason codes of SuggestedDoseReasons under the names the observation sync uses.
+        /// </summary>
+        public enum SuggestionReason
+        {
+            HYPOGLYCEMIA = SuggestedDoseReasons.HYPOGLYCEMIC_EVENT_OCCURRED,
+            INTERVAL_COMPLETE_HIGH = SuggestedDoseReasons.INTERVAL_COMPLETE_HIGH,
+            INTERVAL_COMPLETE_LOW = SuggestedDoseReasons.INTERVAL_COMPLETE_LOW,
+            INTERVAL_COMPLETE_NORMAL = SuggestedDoseReasons.INTERVAL_COMPLETE_NORMAL,
+            NON_ADHERENT_DATA = SuggestedDoseReasons.NON_ADHERENT,
+            NEW_CAREPLAN = SuggestedDoseReasons.NEW_CAREPLAN,
+            NEW_BASELINE_HIGH = SuggestedDoseReasons.NEW_BASELINE_INCREASE,
+            NEW_BASELINE_LOW = SuggestedDoseReasons.NEW_BASELINE_DECREASE,
+            NON_ADHERENT_DATA_UNSAFE = SuggestedDoseReasons.UNSAFE_NONADHERENT,
+            OFF_LABEL_DOSE = SuggestedDoseReasons.DOSE_OFF_LABEL
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Threading.Tasks;
-using MyDoseCoach.Database;
 using MyDoseCoach.Utils;
 
 namespace MyDoseCoach.UnitTesting

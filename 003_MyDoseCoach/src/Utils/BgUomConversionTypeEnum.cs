@@ -1,6 +1,4 @@
-using MyDoseCoach.Migrations;
 using MyDoseCoach.Models;
-using MyDoseCoach.Utils.Network;
 using Newtonsoft.Json;
 
 namespace MyDoseCoach.Utils

@@ -1,13 +1,9 @@
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Managers.Amplitude;
-using MyDoseCoach.Migrations;
 using MyDoseCoach.Models;
 using MyDoseCoach.UI;
 using MyDoseCoach.UI.Pages;
-using MyDoseCoach.UI.Pages.Programs;
 using MyDoseCoach.UI.Themes;
-using MyDoseCoach.Utils.Http;
-using MyDoseCoach.Utils.Network;
 using Newtonsoft.Json;
 using Xamarin.Forms;
 

@@ -9,7 +9,6 @@ using Xamarin.Essentials;
 using Android.App;
 using Android.Content;
 
-using MyDoseCoach.DependencyInterfaces;
 using MyDoseCoach.Managers;
 using MyDoseCoach.Managers.Migration;
 using MyDoseCoach.Models;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using MyDoseCoach.Managers.Database;
-using MyDoseCoach.Managers.Database.DataSource;
+using static MyDoseCoach.Managers.Database.DataSource;
 using MyDoseCoach.Models;
 using MyDoseCoach.UI.Themes;
 using Xamarin.Essentials;
@@ -164,7 +164,7 @@ namespace MyDoseCoach.Managers.Migration
                 if (cp == null)
                     throw new Exception($"GetTitrationEntry - CarePlane with ID {item.FKCarePlanOld} Not Found");
                 long? fkCarePlan = cp.NewPK;
-                item.FKCarePlan = fkCarePlan;
+                item.FKCarePlan = fkCarePlan.Value;
 
 
                 MigAdjustmentInterval ai = null;

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using Plugin.Fingerprint;
 using MyDoseCoach.Managers.Database;
 using MyDoseCoach.Managers.Network.Models;
-using MyDoseCoach.Managers.Network.Models.Requests;
 using MyDoseCoach.Models;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Resources.Localization;

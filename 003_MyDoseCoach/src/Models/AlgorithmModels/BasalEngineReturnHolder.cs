@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using MyDoseCoach.Utils.Algorithm;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -40,7 +40,7 @@ namespace MyDoseCoach.UI.Pages
             // Names are trimmed before sending, and the date goes through GetShortDateForServer
             // rather than the display format used by the picker.
             var result = await App.NetworkManager.PostIdentity(_careplanToken, FirstNameEntry.Text.Trim(),
-                LastNameEntry.Text.Trim(), DoBEntry.Date.GetShortDateForServer());
+                LastNameEntry.Text.Trim(), Utils.TimeUtils.GetShortDateForServer(DoBEntry.Date));
 
             if (result.Success)
             {

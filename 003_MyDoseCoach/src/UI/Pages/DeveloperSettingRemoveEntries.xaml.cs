@@ -5,9 +5,7 @@ using MyDoseCoach.Managers;
 using MyDoseCoach.Managers.Navigation;
 using MyDoseCoach.Models;
 using System.Collections.ObjectModel;
-using MyDoseCoach.Views;
 using MyDoseCoach.Extensions;
-using MyDoseCoach.Managers.Backend.DataManagers;
 
 namespace MyDoseCoach.UI.Pages
 {

@@ -1,6 +1,7 @@
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Managers;
 using MyDoseCoach.Models;
+using MyDoseCoach.Utils.Enums;
 using MyDoseCoach.TitrationEngine;
 using MyDoseCoach.Utils;
 using System;
@@ -11,7 +12,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyDoseCoach.UI.Pages
 {
-    [XamlFilePath("UI/Pages/EditInsulinPage.xaml")]
     public partial class EditInsulinPage : BaseTitlePage
     {
         CarePlanEntity cp;
@@ -196,7 +196,7 @@ namespace MyDoseCoach.UI.Pages
             // be checked. An accepted suggestion skips straight to save with doseSafety 0.
             if (dose != doseSuggestion.Value || doseSuggestion.DoseSuggestionReason == (int)DoseSuggestionReason.CARE_PLAN_DEACTIVATED_BASELINE_0)
             {
-                var doseSafety = TitrationManager.IsDoseSafe(dose, FSM: isEdit);
+                var doseSafety = TitrationManager.IsDoseSafe(dose, isUpdate: isEdit);
 
                 Logger.LogInformation("DOSE SAFETY ---> " + doseSafety.ToString(), "CheckDose");
 
@@ -305,9 +305,9 @@ namespace MyDoseCoach.UI.Pages
                     await SaveInsulinEntry(value, suggestion, doseSafety);
 
                     await App.MDCDatabase.DeactivateActiveCarePlan(
-                        reasonType: (int)DeactivationReason.PATIENT_UNSAFE_DOSE,
-                        date: App.Now,
-                        regardless_archive_active: true);
+                        deactivationReason: (int)CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ENTERED_UNSAFE_DOSE,
+                        deactivationDate: App.Now,
+                        pendingDeactivation: true);
 
                     IsBusy = false;
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED);
@@ -348,7 +348,7 @@ namespace MyDoseCoach.UI.Pages
 
             await TitrationEntry.CreateAndSaveDoseSuggestionEntry(value, (int)drReason, suggestion, lastDose.Id);
 
-            var okButton = new ActionDialogButton(MyDoseCoach.Resources.Localization.Strings.OK);
+            var okButton = new ActionDialogButton(MyDoseCoach.Resources.Localization.Strings.OK, null);
             var buttons = new List<ActionDialogButton>() { okButton };
 
             await App.DisplayActions(title, body, buttons.ToArray());
@@ -394,7 +394,7 @@ namespace MyDoseCoach.UI.Pages
             });
             var keepButton = new ActionDialogButton(keepButtonText, keepButtonAction);
 
-            var cancelButton = new ActionDialogButton(MyDoseCoach.Resources.Localization.Strings.CANCEL);
+            var cancelButton = new ActionDialogButton(MyDoseCoach.Resources.Localization.Strings.CANCEL, null);
 
             var buttons = new List<ActionDialogButton>() { rebaseButton, keepButton, cancelButton };
 

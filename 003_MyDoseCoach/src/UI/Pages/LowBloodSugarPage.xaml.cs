@@ -55,7 +55,7 @@ namespace MyDoseCoach.UI.Pages
             BgUom = CarePlanManager.GetLocalizedBgUom(cp.BgUOM);
 
             var convType =
-                cp.BgUOM == "mmol/L" ? BgUomConversionTypeEnum.FROMMGTOMMOL : BgUomConversionTypeEnum.FROMMGTODL1;
+                cp.BgUOM == "mmol/L" ? BgUomConversionTypeEnum.FROMMGTOMMOL : BgUomConversionTypeEnum.NONE;
             // Threshold minus one is the highest accepted low value; it is converted into the
             // display unit for the heading, while the gauge and checks keep mg/dL.
             var fbgStop = BgUomConversions.ConvertValue((cp.HypoBGThreshold - 1).ToString(), convType).GetValueOrDefault();
@@ -97,7 +97,7 @@ namespace MyDoseCoach.UI.Pages
             // in mg/dL; blank or unparsable mmol text becomes 0 through GetValueOrDefault, and the
             // int cast drops any fraction.
             var val = cp.BgUOM == "mmol/L" ? (int) BgUomConversions.ConvertValue(editFBG.Text, BgUomConversionTypeEnum.FROMMMOLTOMG).GetValueOrDefault() : string.IsNullOrWhiteSpace(editFBG.Text) ? 0 : editFBG.Text.ToInt();
-            if (!ValidityUtils.IsValidFBGRange(val, allowZero: true))
+            if (!ValidityUtils.IsValidFBGRange(val, isFbg: true))
             {
                 await FBGDialogUtils.ShowOutOfBoundsDialog(cp);
                 editFBG.Text = "";

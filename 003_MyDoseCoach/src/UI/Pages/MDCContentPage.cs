@@ -1,14 +1,8 @@
 using MyDoseCoach.Managers.Amplitude;
 using MyDoseCoach.Resources;
 using MyDoseCoach.UI.Controls;
-using MyDoseCoach.UI.Layouts;
-using MyDoseCoach.UI.Layouts.MDCTopFrame;
-using MyDoseCoach.UI.Layouts.Menu;
-using MyDoseCoach.UI.Pages.Programs;
 using MyDoseCoach.UI.Views;
 using MyDoseCoach.Utils;
-using MyDoseCoach.Utils.Http;
-using MyDoseCoach.Utils.Network;
 using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
 

@@ -140,7 +140,7 @@ namespace MyDoseCoach.UI.Pages
         {
             (DialogButtonEnum userSelection, string InputText) = await MyDoseCoach.App.DisplayInputWithActions(Strings.activate_payer_code_dialog_title, Strings.activate_payer_code_dialog_message, Strings.OK, Strings.CANCEL);
 
-            if (userSelection == DialogButtonEnum.OK)
+            if (userSelection == DialogButtonEnum.Ok)
             {
                 // Blank or whitespace input is dropped without calling the server.
                 if (InputText == null || string.IsNullOrWhiteSpace(InputText))

@@ -1,4 +1,3 @@
-using MyDoseCoach.UI.Wizards;
 using Xamarin.Forms;
 
 namespace MyDoseCoach.UI.Pages

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyDoseCoach.UI.Themes
 {
-    [XamlFilePath("UI/Themes/Neutral.xaml")]
     public partial class Neutral : ResourceDictionary
     {
         public Neutral()

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace MyDoseCoach.UI.Themes
 {
-    [XamlFilePath("UI/Themes/Soliqua.xaml")]
     public partial class Soliqua : ResourceDictionary
     {
         /// <summary>

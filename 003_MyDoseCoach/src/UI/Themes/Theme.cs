@@ -1,8 +1,4 @@
 using MyDoseCoach.Managers.Database;
-using MyDoseCoach.UI.Themes.Soliqua;
-using MyDoseCoach.UI.Themes.Generic;
-using MyDoseCoach.UI.Themes.Lantus;
-using MyDoseCoach.UI.Themes.Toujeo;
 namespace MyDoseCoach.UI.Themes
 {
     /// <summary>

@@ -1,9 +1,6 @@
 using System;
-using MyDoseCoach.Core.Services;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.PlatformAPI;
-using MyDoseCoach.Status;
-using MyDoseCoach.UI.ViewModels;
 using MyDoseCoach.UI.Pages;
 using Xamarin.Essentials;
 using Xamarin.Forms;

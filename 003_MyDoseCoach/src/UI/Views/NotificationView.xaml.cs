@@ -1,5 +1,4 @@
 using System;
-using MyDoseCoach.Helpers;
 using MyDoseCoach.Models;
 using MyDoseCoach.UI.Controls;
 using MyDoseCoach.UI.Pages.ViewModels;

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
 using MyDoseCoach.Models;
-using MyDoseCoach.Models.LocalizedFile;
+using static MyDoseCoach.Models.LocalizedFile;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.UI.Models;
 using MyDoseCoach.UI.Pages;
@@ -236,6 +236,13 @@ namespace MyDoseCoach.UI.Views
 
         private void CreateDeveloperSection()
         {
+            // Only a server that is not production offers the developer settings.
+            if (!ConfigurationManager.IsProduction)
+            {
+                ResourceSectionModel developer = new ResourceSectionModel("Developers", "de");
+                developer.Add(new ResourceCell("Developers", DeveloperSettingsClicked));
+                Sections.Add(developer);
+            }
         }
 
         public static void ShowUserGuidePage()

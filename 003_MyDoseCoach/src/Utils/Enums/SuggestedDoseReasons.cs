@@ -31,4 +31,26 @@ namespace MyDoseCoach.Utils.Enums
         public const string suggested_dose_reason_unsafe_nonadherent = "suggested_dose_reason_unsafe_nonadherent";
         public const string suggested_dose_reason_dose_off_label = "suggested_dose_reason_dose_off_label";
     }
+
+    /// <summary>
+    /// The reason codes above under the names the dose pages use: a dose the patient set as a
+    /// new baseline, and a plan paused off label.
+    /// </summary>
+    public enum DoseSuggestionReason
+    {
+        CARE_PLAN_DOSE_INCREMENT = SuggestedDoseReasons.NEW_BASELINE_INCREASE,
+        CARE_PLAN_DOSE_DECREMENT = SuggestedDoseReasons.NEW_BASELINE_DECREASE,
+        CARE_PLAN_DEACTIVATED_BASELINE_0 = SuggestedDoseReasons.DOSE_OFF_LABEL
+    }
+
+    public enum DoseSuggestionStatus
+    {
+        INCREASE = SuggestedDoseReasons.NEW_BASELINE_INCREASE,
+        REDUCE = SuggestedDoseReasons.NEW_BASELINE_DECREASE
+    }
+
+    public enum DoseReason
+    {
+        DOSE_PAUSED = SuggestedDoseReasons.DOSE_OFF_LABEL
+    }
 }

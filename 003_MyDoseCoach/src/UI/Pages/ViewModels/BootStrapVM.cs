@@ -1,7 +1,7 @@
 using System.ComponentModel;
 
 using MyDoseCoach.Extensions;
-using MyDoseCoach.Managers.Database.DataSource;
+using static MyDoseCoach.Managers.Database.DataSource;
 using MyDoseCoach.Models;
 using MyDoseCoach.Utils;
 

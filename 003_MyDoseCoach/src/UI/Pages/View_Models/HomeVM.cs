@@ -4,6 +4,7 @@ using System.Linq;
 using MyDoseCoach.Resources.Localization;
 using MyDoseCoach.Utils;
 using MyDoseCoach.Models;
+using MyDoseCoach.Utils.Enums;
 using Xamarin.Forms;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Managers;
