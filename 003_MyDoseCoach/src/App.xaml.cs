@@ -39,7 +39,7 @@ namespace MyDoseCoach
         // To control OnResume for unwanted moments 
         public static bool DisableOnResumeMethod = false;
 
-        public static DateTime Now { get => DateTime.Now; }
+        public static DateTime Now { get => DateTime.Now.AddMilliseconds(Preferences.Get(Constants.MockTimeOffsetMilliseconds, 0d)); }
 
         // Current Page in display
         public static Page GetDisplayedPage()

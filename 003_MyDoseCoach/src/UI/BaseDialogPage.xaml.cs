@@ -1,6 +1,7 @@
 namespace MyDoseCoach.UI
 {
     using Xamarin.Forms;
+    using Xamarin.Forms.PlatformConfiguration;
     using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
     using Xamarin.Forms.Xaml;
     using Nio = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;

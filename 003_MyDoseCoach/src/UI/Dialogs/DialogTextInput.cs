@@ -36,7 +36,7 @@ namespace MyDoseCoach.UI.Dialogs {
                 if (string.IsNullOrWhiteSpace(btn.Text)) btn.Text = btn.Button.ToString();
                 btn.Clicked += Btn_Clicked;
                 FlexLayout.SetGrow(btn, 0.5f);
-                slButtons.Children.Add(btn);
+                flexButtons.Children.Add(btn);
             }
         }
 

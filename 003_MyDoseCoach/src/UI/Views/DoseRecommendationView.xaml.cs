@@ -19,7 +19,7 @@ namespace MyDoseCoach.UI.Views
 			InitializeComponent();
 		}
 
-		public void InitializePage(Models.CarePlanEntity Cp)
+		public void InitializePage(MyDoseCoach.Models.CarePlanEntity Cp)
 		{
 			DoseInstructions.Text = string.Format(Strings.onboarding_tutorial_01_part1, Strings.product_name);
 			var listItems = WizardVM.SetDosingRecommendationView(Cp);
