@@ -22,7 +22,7 @@ namespace MyDoseCoach.Managers
         /// </summary>
         public static async Task GetResourcesFromRemote()
         {
-            if (!App.NetworkManager.IsInitialized)
+            if (App.NetworkManager?.IsInitialized != true)
             {
                 return;
             }
