@@ -15,6 +15,7 @@ namespace MyDoseCoach.Managers
         public void Initialize()
         {
             NotificationManager = DependencyService.Get<INotificationManager>();
+            NotificationManager.NotificationReceived += (sender, e) => NotificationReceived?.Invoke(sender, e);
             NotificationManager.Initialize();
         }
 

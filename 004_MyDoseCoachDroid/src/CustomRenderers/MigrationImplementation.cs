@@ -392,9 +392,9 @@ namespace MyDoseCoach.Droid.CustomRenderers
                 case "User":
                     return await Connection.ExecuteScalarAsync<string>("SELECT USER FROM SESSION_SIGNING");
                 case "payerCodeExpirationDate":
-                    return Preferences.Get("payer_code_type", string.Empty);
-                case "payerCodeType":
                     return Preferences.Get("payer_code_expiration", string.Empty);
+                case "payerCodeType":
+                    return Preferences.Get("payer_code_type", string.Empty);
                 default:
                     return string.Empty;
             }

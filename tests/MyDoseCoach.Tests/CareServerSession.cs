@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace MyDoseCoach.Tests
+{
+    /// <summary>
+    /// The care server stand-in started as a child process on a free localhost port, with the sample
+    /// seed changed as the test needs. Its printed lines (invitation, reset links) are collected.
+    /// </summary>
+    public sealed class CareServerSession : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+
+        readonly Process process;
+        readonly List<string> lines = new List<string>();
+        readonly string folder = Directory.CreateTempSubdirectory("careserver").FullName;
+
+        public int Port { get; }
+
+        public string Invitation { get; }
+
+        public CareServerSession(Action<JObject> editSeed = null)
+        {
+            var seed = JObject.Parse(File.ReadAllText(Path.Combine(Root, "stubs/CareServer/seed.json")));
+            editSeed?.Invoke(seed);
+            var seedFile = Path.Combine(folder, "seed.json");
+            File.WriteAllText(seedFile, seed.ToString());
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var dll = Path.Combine(Root, "stubs/CareServer/bin/Debug/net10.0/CareServer.dll");
+            var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            foreach (var arg in new[] { dll, "--seed", seedFile, "--state", Path.Combine(folder, "state"), "--urls", $"https://localhost:{Port}" })
+            {
+                info.ArgumentList.Add(arg);
+            }
+            process = Process.Start(info);
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+
+            Invitation = WaitForLine("invitation: ").Substring("invitation: ".Length);
+        }
+
+        /// <summary>
+        /// The first printed line starting with the prefix, waiting for it up to 30 s.
+        /// </summary>
+        public string WaitForLine(string prefix, int skip = 0)
+        {
+            var until = DateTime.UtcNow.AddSeconds(30);
+            lock (lines)
+            {
+                while (true)
+                {
+                    var found = lines.Where(l => l.StartsWith(prefix)).Skip(skip).FirstOrDefault();
+                    if (found != null)
+                    {
+                        return found;
+                    }
+                    if (process.HasExited || DateTime.UtcNow > until)
+                    {
+                        throw new TimeoutException($"care server printed no '{prefix}':\n" + string.Join("\n", lines));
+                    }
+                    Monitor.Wait(lines, 200);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The server's saved state (patients, care plans, observations, ...).
+        /// </summary>
+        public JObject State => JObject.Parse(File.ReadAllText(Path.Combine(folder, "state", "state.json")));
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+                process.WaitForExit();
+            }
+            Directory.Delete(folder, true);
+        }
+
+        static string FindRoot()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "MyDoseCoach.slnx")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            return dir;
+        }
+    }
+}
