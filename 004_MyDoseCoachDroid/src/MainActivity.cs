@@ -64,7 +64,9 @@ namespace MyDoseCoach.Droid
             if (intent?.Action != Intent.ActionView || data == null)
                 return;
 
-            App.OnLinkOpened(data.Scheme, data.Host, data.Query);
+            // The authority, so a server on another port than 443 (the care server stand-in in
+            // tests) is reached; on 443 it is the host alone.
+            App.OnLinkOpened(data.Scheme, data.Authority, data.Query);
         }
     }
 }

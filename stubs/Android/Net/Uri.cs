@@ -30,6 +30,7 @@ namespace Android.Net
                 int slash = authority.IndexOf('/');
                 if (slash >= 0)
                     authority = authority.Substring(0, slash);
+                Authority = authority.Length == 0 ? null : Decode(authority);
                 int at = authority.LastIndexOf('@');
                 string host = at >= 0 ? authority.Substring(at + 1) : authority;
                 int port = host.LastIndexOf(':');
@@ -47,6 +48,8 @@ namespace Android.Net
         public string Scheme { get; }
 
         public string Host { get; }
+
+        public string Authority { get; }
 
         public string Query { get; }
 

@@ -1,0 +1,72 @@
+namespace MyDoseCoach.Tests
+{
+    /// <summary>
+    /// The steps a user takes that several job tests start from.
+    /// </summary>
+    public static class JobFlows
+    {
+        /// <summary>
+        /// Opens the server's invitation on a fresh device and confirms the identity given.
+        /// </summary>
+        public static DeviceSession Register(CareServerSession server, string firstName = "Maria", string lastName = "Lopez", string dob = "1961-04-12")
+        {
+            var device = DeviceSession.Start(link: server.Invitation);
+            ConfirmIdentity(device, firstName, lastName, dob);
+            return device;
+        }
+
+        public static void ConfirmIdentity(DeviceSession device, string firstName, string lastName, string dob)
+        {
+            device.WaitFor("Please confirm your identity");
+            device.Type("First name", firstName);
+            device.WaitFor("First name: " + firstName);
+            device.Type("Last name", lastName);
+            device.WaitFor("Last name: " + lastName);
+            device.Send($"date #{device.Number("date:")} {dob}");
+            device.WaitFor("date: " + System.DateTime.Parse(dob).ToString("MMM d, yyyy", System.Globalization.CultureInfo.InvariantCulture));
+            device.Tap("Submit");
+        }
+
+        /// <summary>
+        /// From a confirmed identity through the terms, privacy, research consent and the
+        /// onboarding wizard to the home screen of the activated plan.
+        /// </summary>
+        public static void Onboard(DeviceSession device, bool reminders = true)
+        {
+            device.WaitFor("# Terms of use");
+            device.Tap("I agree");
+            device.WaitFor("# Privacy policy");
+            device.Tap("Next");
+            device.WaitFor("# Scientific research");
+            device.Tap("I agree");
+            device.WaitFor("# Your daily routine");
+            device.Tap("Next");
+            device.WaitFor("# How your dose changes");
+            device.Tap("Next");
+            device.WaitFor("# Reminders");
+            if (reminders)
+            {
+                device.Tap("Turn on reminders");
+                device.WaitFor("Confirm");
+                device.Tap("Confirm");
+            }
+            else
+            {
+                device.Tap("Not now");
+            }
+            device.WaitFor("# Your instructions");
+            device.Tap("Next");
+            // The sample seed's trial licence is announced once at activation.
+            device.WaitFor("Your trial ends in");
+            device.Tap("OK");
+            device.WaitFor("# My Dose Coach");
+        }
+
+        public static DeviceSession ActivateToHome(CareServerSession server, bool reminders = true)
+        {
+            var device = Register(server);
+            Onboard(device, reminders);
+            return device;
+        }
+    }
+}
