@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Newtonsoft.Json.Linq;
 
@@ -16,7 +17,7 @@ namespace MyDoseCoach.Tests
     /// </summary>
     public sealed class CareServerSession : IDisposable
     {
-        public static readonly string Root = FindRoot();
+        public static readonly string Root = Metadata("RepositoryRoot");
 
         readonly Process process;
         readonly List<string> lines = new List<string>();
@@ -38,9 +39,9 @@ namespace MyDoseCoach.Tests
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
 
-            var dll = Path.Combine(Root, "stubs/CareServer/bin/Debug/net10.0/CareServer.dll");
+            var dll = Metadata("CareServerPath");
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-            foreach (var arg in new[] { dll, "--seed", seedFile, "--state", Path.Combine(folder, "state"), "--urls", $"https://localhost:{Port}" })
+            foreach (var arg in new[] { dll, "--seed", seedFile, "--cert", Path.Combine(Root, "stubs/CareServer/cert"), "--documents", Path.Combine(Root, "stubs/CareServer/documents"), "--state", Path.Combine(folder, "state"), "--urls", $"https://localhost:{Port}" })
             {
                 info.ArgumentList.Add(arg);
             }
@@ -92,14 +93,6 @@ namespace MyDoseCoach.Tests
             Directory.Delete(folder, true);
         }
 
-        static string FindRoot()
-        {
-            var dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "MyDoseCoach.slnx")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            return dir;
-        }
+        static string Metadata(string key) => typeof(CareServerSession).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == key).Value;
     }
 }
