@@ -6,11 +6,14 @@ namespace MyDoseCoach.Tests
     public static class JobFlows
     {
         /// <summary>
-        /// Opens the server's invitation on a fresh device and confirms the identity given.
+        /// Opens the server's invitation on a fresh device, once the app has shown its first
+        /// screen, and confirms the identity given.
         /// </summary>
         public static DeviceSession Register(CareServerSession server, string firstName = "Maria", string lastName = "Lopez", string dob = "1961-04-12")
         {
-            var device = DeviceSession.Start(link: server.Invitation);
+            var device = DeviceSession.Start();
+            device.WaitFor("This app is not activated yet");
+            device.Send("open " + server.Invitation);
             ConfirmIdentity(device, firstName, lastName, dob);
             return device;
         }
