@@ -215,7 +215,8 @@ namespace Android.StandIn
                     continue;
                 if (line == "quit")
                     break;
-                Looper.Post(() => Screen.Run(line));
+                string command = line;
+                Looper.Post(() => Screen.Run(command));
             }
             Looper.Send(() => Screen.Stop());
         }

@@ -32,7 +32,7 @@ namespace MyDoseCoach.UI.Pages
             switch (CurrentType)
             {
                 case LoginUpdateType.RESET: await ResetPassword(oldPswd, newPwsd, confirmPswd); break;
-                case LoginUpdateType.UPDATE: await SetPassword(newPwsd, confirmPswd, false); break;
+                case LoginUpdateType.UPDATE: await ResetPassword(oldPswd, newPwsd, confirmPswd); break;
                 case LoginUpdateType.SET: await SetPassword(newPwsd, confirmPswd, true); break;
             }
         }
