@@ -19,7 +19,8 @@ namespace MyDoseCoach.Tests
     {
         public static readonly string Root = Metadata("RepositoryRoot");
 
-        readonly Process process;
+        Process process;
+        ProcessStartInfo startInfo;
         readonly List<string> lines = new List<string>();
         readonly string folder = Directory.CreateTempSubdirectory("careserver").FullName;
 
@@ -45,13 +46,44 @@ namespace MyDoseCoach.Tests
             {
                 info.ArgumentList.Add(arg);
             }
-            process = Process.Start(info);
+            startInfo = info;
+            Launch();
+
+            Invitation = WaitForLine("invitation: ").Substring("invitation: ".Length);
+        }
+
+        void Launch()
+        {
+            process = Process.Start(startInfo);
             process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) { lines.Add(e.Data); Monitor.PulseAll(lines); } };
             process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add("stderr: " + e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
+        }
 
-            Invitation = WaitForLine("invitation: ").Substring("invitation: ".Length);
+        /// <summary>The server goes away (its state stays), as when it cannot be reached.</summary>
+        public void Stop()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+                process.WaitForExit();
+            }
+        }
+
+        /// <summary>
+        /// Stops the server, changes its saved state as the clinic's side would (a plan ended, a
+        /// newer plan, other settings) and starts it again on the same port with that state.
+        /// </summary>
+        public void Restart(Action<JObject> editState)
+        {
+            int started = CountLines("care server: listening");
+            Stop();
+            var state = State;
+            editState(state);
+            File.WriteAllText(Path.Combine(folder, "state", "state.json"), state.ToString());
+            Launch();
+            WaitForLine("care server: listening", started);
         }
 
         /// <summary>
@@ -78,10 +110,27 @@ namespace MyDoseCoach.Tests
             }
         }
 
+        /// <summary>How many printed lines so far start with the prefix.</summary>
+        public int CountLines(string prefix)
+        {
+            lock (lines)
+                return lines.Count(l => l.StartsWith(prefix));
+        }
+
         /// <summary>
         /// The server's saved state (patients, care plans, observations, ...).
         /// </summary>
         public JObject State => JObject.Parse(File.ReadAllText(Path.Combine(folder, "state", "state.json")));
+
+        /// <summary>
+        /// Sets the server's clock to <paramref name="localTime"/> from now on (it keeps running),
+        /// as the phone's mock date (DeveloperSettings) moves the app's clock.
+        /// </summary>
+        public void SetClock(DateTime localTime)
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "state"));
+            File.WriteAllText(Path.Combine(folder, "state", "clock"), localTime.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+        }
 
         public void Dispose()
         {

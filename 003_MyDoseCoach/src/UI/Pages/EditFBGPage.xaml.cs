@@ -62,7 +62,7 @@ namespace MyDoseCoach.UI.Pages {
             // mmol/L, so FbgStart/FbgStop always hold the plan's display unit.
             var conversionType = cp.BgUOM == "mmol/L"
                 ? BgUomConversionTypeEnum.FROMMGTOMMOL
-                : BgUomConversionTypeEnum.FROMMMOLTOMG;
+                : BgUomConversionTypeEnum.NONE;
    
             var convertedStart = BgUomConversions.ConvertValue(start.ToString(), conversionType);
             var convertedStop = BgUomConversions.ConvertValue(stop.ToString(), conversionType);
