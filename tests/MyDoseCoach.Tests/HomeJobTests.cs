@@ -95,6 +95,28 @@ namespace MyDoseCoach.Tests
         }
 
         [Fact]
+        public void ReadingEnteredWhileTheServerIsDownIsSentOnResume()
+        {
+            using var server = new CareServerSession();
+            using var device = JobFlows.ActivateToHome(server);
+            MoveClock(server, device, Day1.AddHours(7.5));
+
+            server.Stop();
+            TapTile(device, "Fasting blood sugar");
+            device.WaitFor("Target range:");
+            EnterValue(device, "120");
+            device.Tap("Save");
+            device.WaitFor("The app could not reach the server.");
+
+            server.Restart(state => { });
+            Assert.Empty(Observations(server, "FBGL"));
+            device.Send("sleep");
+            device.Send("resume");
+            device.WaitFor("\n  120\n");
+            WaitForObservation(server, "FBGL", 120);
+        }
+
+        [Fact]
         public void LowBloodSugarDaysBackIsSavedAndInHistory()
         {
             using var server = new CareServerSession();
