@@ -32,11 +32,6 @@ namespace MyDoseCoach.Tests
             Assert.Contains("Insulin Glargine U-100", home);
             Assert.Contains("Enter your fasting blood sugar", home);
 
-            device.Tap("Instructions");
-            // The times are formatted with the culture's (narrow) space before AM/PM.
-            var instructions = device.WaitFor("Take your insulin at:\n9:00");
-            Assert.Contains("Check your fasting blood sugar every morning before breakfast.", instructions);
-            Assert.Contains("Check your fasting blood sugar at:\n7:00", instructions);
             device.Tap("History");
             device.WaitFor("Dose plan activated on");
             device.Tap("More");
@@ -52,6 +47,19 @@ namespace MyDoseCoach.Tests
                 home = device.WaitFor("Your dose is");
             }
             Assert.Contains("Your dose is 10 units", home);
+        }
+
+        [Fact]
+        public void InstructionsShowThePlansTimesAndInstructions()
+        {
+            using var server = new CareServerSession();
+            using var device = JobFlows.ActivateToHome(server);
+
+            device.Tap("Instructions");
+            // The times are formatted with the culture's (narrow) space before AM/PM.
+            var instructions = device.WaitFor("Take your insulin at:\n9:00");
+            Assert.Contains("Check your fasting blood sugar every morning before breakfast.", instructions);
+            Assert.Contains("Check your fasting blood sugar at:\n7:00", instructions);
         }
 
         [Fact]
