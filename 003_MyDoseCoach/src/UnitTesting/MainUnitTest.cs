@@ -16,7 +16,7 @@ namespace MyDoseCoach.UnitTesting
         {
             // The connection is closed before the file is deleted so the file is not held open,
             // and then a fresh empty database is created.
-            App.MDCDatabase?.CloseConnection();
+            await App.MDCDatabase?.CloseConnection();
             string dbPath = App.MDCDatabase?.DatabaseFileFullPath;
             if (File.Exists(dbPath))
             {

@@ -186,10 +186,10 @@ namespace MyDoseCoach.UI.Views
         {
             if (sender is ResourceCell cell)
             {
-                // Skips the write when the cell already holds this value, so the preference set
-                // and notification rebuild run only on a real change. A toggle that RefreshData
-                // causes by copying the stored preference into the cell should pass this check.
-                if (cell.IsToggled == e.Value)
+                // Skips the write when the stored preference already holds this value, so the
+                // preference set and notification rebuild run only on a real change, and a toggle
+                // that RefreshData causes by copying the stored preference into the cell passes.
+                if (Preferences.Get("reminders", false) == e.Value)
                     return;
 
                 Preferences.Set("reminders", e.Value);

@@ -75,6 +75,8 @@ namespace MyDoseCoach.UI.Pages.ViewModels
 
         private void CheckAppStatus()
         {
+            ShowMoreInfo = true;
+            IsSetPasscode = IsBatteryOpt = IsCallHCPAndStop = IsNoWebView = IsNewVersion = IsBlocked = false;
             switch (App.StatusManager.AppStatus)
             {
                 // These statuses, STATUS_OK and unlisted ones leave Message empty on a fresh
