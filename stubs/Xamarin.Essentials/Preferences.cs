@@ -142,10 +142,13 @@ namespace Xamarin.Essentials
                 : new XElement(pair.Value.Key, new XAttribute("name", pair.Key), new XAttribute("value", pair.Value.Value))));
             string path = FilePath();
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            using (XmlWriter writer = XmlWriter.Create(path, new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true }))
+            // Written beside and moved in, as Android replaces a preference file whole, so a reader
+            // never sees it half written.
+            using (XmlWriter writer = XmlWriter.Create(path + ".new", new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true }))
             {
                 new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(writer);
             }
+            File.Move(path + ".new", path, true);
         }
     }
 }
