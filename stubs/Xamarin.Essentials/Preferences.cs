@@ -148,7 +148,10 @@ namespace Xamarin.Essentials
             {
                 new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(writer);
             }
-            File.Move(path + ".new", path, true);
+            if (File.Exists(path))
+                File.Replace(path + ".new", path, null);
+            else
+                File.Move(path + ".new", path);
         }
     }
 }
