@@ -31,6 +31,19 @@ namespace MyDoseCoach.Tests
         }
 
         /// <summary>
+        /// The password a plan with mobile authentication asks for after its temporary first login.
+        /// </summary>
+        public static void SetPassword(DeviceSession device, string password)
+        {
+            device.WaitFor("# Set password");
+            device.Type("New password:", password);
+            device.WaitFor("New password: *");
+            device.Type("Confirm new password:", password);
+            device.WaitFor("Confirm new password: *");
+            device.Tap("Set password");
+        }
+
+        /// <summary>
         /// From a confirmed identity through the terms, privacy, research consent and the
         /// onboarding wizard to the home screen of the activated plan.
         /// </summary>

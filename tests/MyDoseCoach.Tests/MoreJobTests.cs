@@ -65,11 +65,7 @@ namespace MyDoseCoach.Tests
         static DeviceSession ActivateWithPassword(CareServerSession server)
         {
             var device = JobFlows.Register(server);
-            device.WaitFor("# Set password");
-            device.Type("New password", Password);
-            device.Type("Confirm new password", Password);
-            device.WaitFor("Confirm new password: " + new string('*', Password.Length));
-            device.Tap("Set password");
+            JobFlows.SetPassword(device, Password);
             JobFlows.Onboard(device);
             return device;
         }

@@ -101,7 +101,7 @@ namespace MyDoseCoach.Tests
             using var server = new CareServerSession(MobileAuthentication);
             using var device = JobFlows.Register(server);
 
-            SetPassword(device, "Secret#2024");
+            JobFlows.SetPassword(device, "Secret#2024");
             device.WaitFor("# Terms of use");
 
             Assert.False((bool)server.State["Accounts"][0]["Temporary"]);
@@ -147,7 +147,7 @@ namespace MyDoseCoach.Tests
             device.Tap("OK");
             device.WaitFor("Sign in");
             SignIn(device, server.WaitForLine("temporary password: ").Split(' ').Last());
-            SetPassword(device, "Newer#2025");
+            JobFlows.SetPassword(device, "Newer#2025");
             device.WaitFor("# My Dose Coach");
 
             Assert.False(SignsIn(server, "Secret#2024"));
@@ -159,7 +159,7 @@ namespace MyDoseCoach.Tests
         {
             using var server = new CareServerSession(MobileAuthentication);
             using var device = JobFlows.Register(server);
-            SetPassword(device, "Secret#2024");
+            JobFlows.SetPassword(device, "Secret#2024");
             JobFlows.Onboard(device);
 
             device.Tap("More");
@@ -187,16 +187,6 @@ namespace MyDoseCoach.Tests
 
         static void MobileAuthentication(JObject seed) => seed["carePlan"]["mobileAuthenticationActive"] = true;
 
-        static void SetPassword(DeviceSession device, string password)
-        {
-            device.WaitFor("# Set password");
-            device.Type("New password:", password);
-            device.WaitFor("New password: *");
-            device.Type("Confirm new password:", password);
-            device.WaitFor("Confirm new password: *");
-            device.Tap("Set password");
-        }
-
         static void SignIn(DeviceSession device, string password)
         {
             device.Type("Password:", password);
@@ -215,7 +205,7 @@ namespace MyDoseCoach.Tests
                 first.WaitFor("This app is not activated yet");
                 first.Send("open " + server.Invitation);
                 JobFlows.ConfirmIdentity(first, "Maria", "Lopez", "1961-04-12");
-                SetPassword(first, password);
+                JobFlows.SetPassword(first, password);
                 JobFlows.Onboard(first);
             }
             return DeviceSession.Start(phoneFolder);
