@@ -7,7 +7,7 @@ namespace MyDoseCoach.UI.Controls
     /// A box with a coloured title bar (icon and text) above GroupBoxContent. The box's own
     /// BackgroundColor shows behind the content.
     /// </summary>
-    public class GroupBox : ContentView
+    public class GroupBox : TappableContentView
     {
         public static readonly BindableProperty GroupBoxContentProperty = BindableProperty.Create(
             propertyName: nameof(GroupBoxContent),
@@ -130,28 +130,6 @@ namespace MyDoseCoach.UI.Controls
             set => SetValue(IconSourceProperty, value);
         }
 
-        /// <summary>
-        /// A tap anywhere on the box raises it. The gesture is attached with the first handler,
-        /// so a box nobody listens to is not tappable.
-        /// </summary>
-        public event EventHandler OnClick
-        {
-            add
-            {
-                if (onClick == null)
-                    GestureRecognizers.Add(tap);
-                onClick += value;
-            }
-            remove
-            {
-                onClick -= value;
-                if (onClick == null)
-                    GestureRecognizers.Remove(tap);
-            }
-        }
-
-        private EventHandler onClick;
-        private readonly TapGestureRecognizer tap = new TapGestureRecognizer();
         private readonly Label title = new Label
         {
             FontSize = 14,
@@ -180,7 +158,6 @@ namespace MyDoseCoach.UI.Controls
 
         public GroupBox()
         {
-            tap.Tapped += (s, e) => onClick?.Invoke(this, e);
             titleBar.Children.Add(icon, 0, 0);
             titleBar.Children.Add(title, 1, 0);
 

@@ -7,7 +7,7 @@ namespace MyDoseCoach.UI.Controls
     /// A label with an icon at its start. The icon sits on IconBackgroundColor, a circle when
     /// RoundedBackground is set. Content is the inner row, so hiding it keeps the control's place.
     /// </summary>
-    public class IconLabel : ContentView
+    public class IconLabel : TappableContentView
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(
             propertyName: nameof(Text),
@@ -174,28 +174,6 @@ namespace MyDoseCoach.UI.Controls
             set => SetValue(RoundedBackgroundProperty, value);
         }
 
-        /// <summary>
-        /// The tap gesture is attached with the first handler, so an IconLabel nobody listens to
-        /// is not tappable.
-        /// </summary>
-        public event EventHandler OnClick
-        {
-            add
-            {
-                if (onClick == null)
-                    GestureRecognizers.Add(tap);
-                onClick += value;
-            }
-            remove
-            {
-                onClick -= value;
-                if (onClick == null)
-                    GestureRecognizers.Remove(tap);
-            }
-        }
-
-        private EventHandler onClick;
-        private readonly TapGestureRecognizer tap = new TapGestureRecognizer();
         private readonly Label label = new Label
         {
             FontSize = 14,
@@ -214,7 +192,6 @@ namespace MyDoseCoach.UI.Controls
 
         public IconLabel()
         {
-            tap.Tapped += (s, e) => onClick?.Invoke(this, e);
             iconFrame.Content = icon;
             UpdateIcon();
 
