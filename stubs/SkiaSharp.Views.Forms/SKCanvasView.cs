@@ -1,6 +1,6 @@
 // Stands in for SkiaSharp.Views.Forms SKCanvasView: a Xamarin.Forms View painted on a real SkiaSharp
-// raster surface of the view's size (WidthRequest/HeightRequest, else the laid-out Width/Height,
-// one pixel per unit). SavePng is stand-in only: the stand-in screen's `draw` command uses it.
+// raster surface in device pixels, as on Android: the view's size (WidthRequest/HeightRequest, else
+// the laid-out Width/Height) times the screen's scaling factor (Device.Info.ScalingFactor). SavePng is stand-in only: the stand-in screen's `draw` command uses it.
 using System;
 using System.IO;
 using Xamarin.Forms;
@@ -57,8 +57,8 @@ namespace SkiaSharp.Views.Forms
             return lastImage != null && lastImage.Width == size.Width && lastImage.Height == size.Height;
         }
 
-        // A side with neither a request nor a laid-out size takes the other side (a square);
-        // with neither side known there is nothing to paint.
+        // In device pixels. A side with neither a request nor a laid-out size takes the other side
+        // (a square); with neither side known there is nothing to paint.
         SKSizeI PaintSize()
         {
             double width = WidthRequest > 0 ? WidthRequest : Width;
@@ -67,7 +67,8 @@ namespace SkiaSharp.Views.Forms
                 width = height;
             if (height <= 0)
                 height = width;
-            return new SKSizeI((int)Math.Ceiling(Math.Max(0, width)), (int)Math.Ceiling(Math.Max(0, height)));
+            double density = Device.Info.ScalingFactor;
+            return new SKSizeI((int)Math.Ceiling(Math.Max(0, width * density)), (int)Math.Ceiling(Math.Max(0, height * density)));
         }
 
         void Paint()

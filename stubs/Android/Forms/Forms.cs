@@ -1,8 +1,8 @@
 // Stand-in for Xamarin.Forms.Forms and Xamarin.Forms.ExportRendererAttribute (both of
 // Xamarin.Forms.Platform.Android, not of the Forms core): Init puts the stand-in
 // platform in place before any Forms object is used: Device.PlatformServices (RuntimePlatform
-// "Android", the phone's main thread, timers, ticker), Device.Info and idiom, the system styles
-// provider, and the [ExportRenderer] registry.
+// "Android", the phone's main thread, timers, ticker), Device.Info, idiom and flow direction (the
+// phone's English, left to right), the system styles provider, and the [ExportRenderer] registry.
 using Android.Content;
 using Android.OS;
 using Xamarin.Forms.Internals;
@@ -21,6 +21,7 @@ namespace Xamarin.Forms
             Device.PlatformServices = new AndroidPlatformServices(activity);
             Device.Info = new AndroidDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
+            Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.Register<ISystemResourcesProvider, AndroidSystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             initialized = true;
