@@ -1,3 +1,6 @@
+using System;
+using System.Threading;
+
 namespace MyDoseCoach.Tests
 {
     /// <summary>
@@ -75,7 +78,33 @@ namespace MyDoseCoach.Tests
             // The sample seed's trial licence is announced once at activation.
             device.WaitFor("Your trial ends in");
             device.Tap("OK");
-            device.WaitFor("# My Dose Coach");
+            Home(device);
+        }
+
+        /// <summary>
+        /// Waits until the home screen is idle and unchanged for two seconds. In the dose window
+        /// (three hours either side of the dose time) home offers the unconfirmed dose at once;
+        /// the patient puts it off with "No".
+        /// </summary>
+        public static string Home(DeviceSession device)
+        {
+            var until = DateTime.UtcNow.AddSeconds(90);
+            string last = null;
+            while (DateTime.UtcNow < until)
+            {
+                Thread.Sleep(2000);
+                string screen = device.Screen;
+                if (screen.Contains("# New dose suggestion"))
+                {
+                    device.Tap("No");
+                    last = null;
+                }
+                else if (screen.Contains("# My Dose Coach") && !screen.Contains("[busy]") && screen == last)
+                    return screen;
+                else
+                    last = screen;
+            }
+            throw new TimeoutException("no home screen:\n" + device.Screen);
         }
 
         public static DeviceSession ActivateToHome(CareServerSession server, bool reminders = true)

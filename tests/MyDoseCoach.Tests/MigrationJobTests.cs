@@ -137,7 +137,9 @@ namespace MyDoseCoach.Tests
                 foreach (var (daysAgo, value) in new[] { (3, 142), (2, 151), (1, 138) })
                     db.Execute(insertEntry, 1, 0, 1, value, "mg/dL", now - daysAgo * day, now - daysAgo * day);
                 db.Execute(insertEntry, 1, 0, 2, 10, "units", now - 2 * day, now - 2 * day);
-                db.Execute("INSERT INTO DATE_VERIFICATION_ENTRY(LOCAL_DATE, LOCAL_DELTA, LOCALIZED_DATE, LOCALIZED_DELTA, REMOTE_DATE) VALUES(?, 0, ?, 0, ?)", now - day, now - day, now - day);
+                // Its localized date is UTC moved back by the zone's offset, as the app's own check writes it.
+                long offset = (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds;
+                db.Execute("INSERT INTO DATE_VERIFICATION_ENTRY(LOCAL_DATE, LOCAL_DELTA, LOCALIZED_DATE, LOCALIZED_DELTA, REMOTE_DATE) VALUES(?, 0, ?, ?, ?)", now - day, now - day - offset, -offset / 1000, now - day);
                 db.Execute("INSERT INTO HOST(HOST) VALUES(?)", host);
                 db.Execute("INSERT INTO SESSION_SIGNING(TOKEN, SECRET, USER) VALUES('', ?, ?)", secret, user);
             }
