@@ -287,33 +287,22 @@ namespace MyDoseCoach.Tests
             device.Tap("Save");
             device.WaitFor("# More");
             device.Tap("Home");
-            var until = DateTime.UtcNow.AddSeconds(90);
-            string last = null;
-            while (DateTime.UtcNow < until)
+            return JobFlows.Home(device, false, screen =>
             {
-                Thread.Sleep(2000);
-                string screen = device.Screen;
-                if (screen.Contains("# New dose suggestion"))
-                    return screen;
                 if (screen.Contains("The date or time on your device is wrong"))
                 {
                     // An answer sent before the server's clock moved: reopening checks again.
                     device.Send("sleep");
                     device.Send("resume");
-                    last = null;
-                    continue;
+                    return true;
                 }
                 if (!screen.Contains("# My Dose Coach") && screen.Contains(") OK"))
                 {
                     device.Tap("OK");
-                    last = null;
-                    continue;
+                    return true;
                 }
-                if (screen.Contains("# My Dose Coach") && !screen.Contains("[busy]") && screen == last)
-                    return screen;
-                last = screen;
-            }
-            throw new TimeoutException("no home screen after moving the clock:\n" + device.Screen);
+                return false;
+            });
         }
 
         /// <summary>At 21:10 of the day: the insulin page, through the suggestion if one shows.</summary>

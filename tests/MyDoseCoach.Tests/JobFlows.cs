@@ -83,10 +83,11 @@ namespace MyDoseCoach.Tests
 
         /// <summary>
         /// Waits until the home screen is idle and unchanged for two seconds. In the dose window
-        /// (three hours either side of the dose time) home offers the unconfirmed dose at once;
-        /// the patient puts it off with "No".
+        /// (three hours either side of the dose time) home offers the unconfirmed dose at once:
+        /// the patient puts it off with "No", or with <paramref name="putOffDose"/> false the offer
+        /// is returned. <paramref name="answer"/> may deal with any other screen, saying if it did.
         /// </summary>
-        public static string Home(DeviceSession device)
+        public static string Home(DeviceSession device, bool putOffDose = true, Func<string, bool> answer = null)
         {
             var until = DateTime.UtcNow.AddSeconds(90);
             string last = null;
@@ -96,9 +97,13 @@ namespace MyDoseCoach.Tests
                 string screen = device.Screen;
                 if (screen.Contains("# New dose suggestion"))
                 {
+                    if (!putOffDose)
+                        return screen;
                     device.Tap("No");
                     last = null;
                 }
+                else if (answer != null && answer(screen))
+                    last = null;
                 else if (screen.Contains("# My Dose Coach") && !screen.Contains("[busy]") && screen == last)
                     return screen;
                 else
