@@ -1,6 +1,7 @@
 // Stands in for SkiaSharp.Views.Forms SKCanvasView: a Xamarin.Forms View painted on a real SkiaSharp
 // raster surface in device pixels, as on Android: the view's size (WidthRequest/HeightRequest, else
-// the laid-out Width/Height) times the screen's scaling factor (Device.Info.ScalingFactor). SavePng is stand-in only: the stand-in screen's `draw` command uses it.
+// the laid-out Width/Height) times the screen's scaling factor (Device.Info.ScalingFactor).
+// SavePng is stand-in only: the stand-in screen's `draw` command uses it.
 using System;
 using System.IO;
 using Xamarin.Forms;
