@@ -108,15 +108,26 @@ namespace Xamarin.Essentials
             }
         }
 
+        /// <summary>Removes the key, as Set with a null value does.</summary>
+        public static void Remove(string key)
+        {
+            Write(key, null, null);
+        }
+
         static string FilePath()
+        {
+            return Path.Combine(DataFolder(), "shared_prefs", FileName);
+        }
+
+        /// <summary>The device's data folder for the app, DIR.</summary>
+        internal static string DataFolder()
         {
             // Since .NET 8 Personal on Linux is $XDG_DOCUMENTS_DIR (else $HOME/Documents, or "" when
             // that is missing); with none, the personal folder is $HOME, as the launcher sets it.
             string personal = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             if (personal.Length == 0)
                 personal = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-            string dataFolder = Path.GetDirectoryName(Path.GetFullPath(personal).TrimEnd(Path.DirectorySeparatorChar));
-            return Path.Combine(dataFolder, "shared_prefs", FileName);
+            return Path.GetDirectoryName(Path.GetFullPath(personal).TrimEnd(Path.DirectorySeparatorChar));
         }
 
         static void Load()

@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 namespace MyDoseCoach.Tests
@@ -10,6 +11,9 @@ namespace MyDoseCoach.Tests
             using var device = DeviceSession.Start();
 
             device.WaitFor("This app is not activated yet. Please ask your healthcare provider for an activation link.");
+            // The database's key is in the secure storage, not among the plain preferences.
+            string preferences = Path.Combine(device.DataFolder, "shared_prefs", "xamarin.essentials.xml");
+            Assert.False(File.Exists(preferences) && File.ReadAllText(preferences).Contains("DbKey"));
 
             device.Tap("More information");
             var more = device.WaitFor("# More");

@@ -79,6 +79,22 @@ namespace MyDoseCoach.Tests
             }
         }
 
+        [Fact]
+        public void AnEntryWhoseIntervalIsMissingStopsTheMigrationNamingIt()
+        {
+            string dataFolder = Directory.CreateTempSubdirectory("mydosecoach-migration-").FullName;
+            try
+            {
+                MakePreviousAppData(dataFolder, "localhost", "user", "secret", "p-1", "cp-1", missingInterval: 99);
+                using var device = DeviceSession.Start(dataFolder);
+                Assert.Contains("Adjustment Interval with ID 99 Not Found", device.WaitFor("Migration Error"));
+            }
+            finally
+            {
+                Directory.Delete(dataFolder, true);
+            }
+        }
+
         static string Setting(SQLiteConnection db, string name) => db.ExecuteScalar<string>("SELECT Value FROM Settings WHERE SettingName = ?", name);
 
         /// <summary>
@@ -109,9 +125,9 @@ namespace MyDoseCoach.Tests
         /// <summary>
         /// The previous app's data on the phone: its database (no key, so plain) at
         /// DIR/databases/mydosecoach-db, holding an active plan of five days with three readings and
-        /// a dose, and its preferences.
+        /// a dose (and, when asked, a reading pointing at an interval it lacks), and its preferences.
         /// </summary>
-        static void MakePreviousAppData(string dataFolder, string host, string user, string secret, string patientId, string planId)
+        static void MakePreviousAppData(string dataFolder, string host, string user, string secret, string patientId, string planId, long? missingInterval = null)
         {
             Directory.CreateDirectory(Path.Combine(dataFolder, "databases"));
             using (var db = new SQLiteConnection(Path.Combine(dataFolder, "databases", "mydosecoach-db")))
@@ -137,6 +153,8 @@ namespace MyDoseCoach.Tests
                 foreach (var (daysAgo, value) in new[] { (3, 142), (2, 151), (1, 138) })
                     db.Execute(insertEntry, 1, 0, 1, value, "mg/dL", now - daysAgo * day, now - daysAgo * day);
                 db.Execute(insertEntry, 1, 0, 2, 10, "units", now - 2 * day, now - 2 * day);
+                if (missingInterval != null)
+                    db.Execute("INSERT INTO TITRATION_ENTRY(CARE_PLAN_ID, DOSE_SUGGESTION_ADJUSTMENT_INTERVAL, DATA_TYPE, VALUE, DATE_RECORDED, DATE_SPECIFIED_BY_USER) VALUES(1, ?, 1, 120, ?, ?)", missingInterval, now - day, now - day);
                 // Its localized date is UTC moved back by the zone's offset, as the app's own check writes it.
                 long offset = (long)TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow).TotalMilliseconds;
                 db.Execute("INSERT INTO DATE_VERIFICATION_ENTRY(LOCAL_DATE, LOCAL_DELTA, LOCALIZED_DATE, LOCALIZED_DELTA, REMOTE_DATE) VALUES(?, 0, ?, ?, ?)", now - day, now - day - offset, -offset / 1000, now - day);

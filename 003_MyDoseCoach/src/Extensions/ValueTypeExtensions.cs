@@ -36,19 +36,19 @@ namespace MyDoseCoach.Extensions
             if (!source.HasValue)
                 return null;
 
-            return source.Value.ToStringCulture();
+            return source.Value.ToStringCulture(culture);
         }
         /// <summary>
         /// Formats with ToString, then swaps each digit for the culture's native digit.
         /// </summary>
         public static string ToStringCulture(this double source, CultureInfo culture = null)
         {
-            return source.ToString().ToStringCulture();
+            return source.ToString().ToStringCulture(culture);
         }
 
         public static string ToStringCulture(this int source, CultureInfo culture = null)
         {
-            return source.ToString().ToStringCulture();
+            return source.ToString().ToStringCulture(culture);
         }
 
         public static string ToStringCulture(this int? source, CultureInfo culture = null)
@@ -56,7 +56,7 @@ namespace MyDoseCoach.Extensions
             if(!source.HasValue)
                 return null;
 
-            return source.Value.ToStringCulture();
+            return source.Value.ToStringCulture(culture);
         }
 
         public static string ToStringCulture(this float? source, CultureInfo culture = null)
@@ -64,12 +64,12 @@ namespace MyDoseCoach.Extensions
             if (!source.HasValue)
                 return null;
 
-            return source.Value.ToStringCulture();
+            return source.Value.ToStringCulture(culture);
         }
 
         public static string ToStringCulture(this float source, CultureInfo culture = null)
         {
-            return source.ToString().ToStringCulture();
+            return source.ToString().ToStringCulture(culture);
         }
     }
 }

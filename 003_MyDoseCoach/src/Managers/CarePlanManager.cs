@@ -203,16 +203,20 @@ namespace MyDoseCoach.Managers
         {
             var cp = GetLastCP();
             var patient = App.MDCDatabase.Patient();
-            var response = await App.NetworkManager.GetCarePlanCheckResults(patient.ExternalId, cp.PlanID);
+            var response = await App.NetworkManager.GetCarePlanCheckResults(patient?.ExternalId, cp?.PlanID);
 
             if (response.Success)
             {
-                // This step takes the first included record as the patient's data.
-                var patientData = response.Included.FirstOrDefault();
+                // This step takes the first included record, when there is one, as the patient's
+                // data.
+                var patientData = response.Included?.FirstOrDefault();
 
-                patient.Email = patientData.Email;
-                patient.Phone = patientData.Phone;
-                await App.MDCDatabase.SavePatientAsync(patient);
+                if (patientData != null)
+                {
+                    patient.Email = patientData.Email;
+                    patient.Phone = patientData.Phone;
+                    await App.MDCDatabase.SavePatientAsync(patient);
+                }
 
                 var data = response.FirstElement;
 
@@ -231,7 +235,7 @@ namespace MyDoseCoach.Managers
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_PLAN_EXPIRED);
                     return;
                 }
-                else if (data.Version != null && data.Version > 3)
+                else if (data?.Version != null && data.Version > 3)
                 {
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_NEW_VERSION_AVAILABLE);
                     return;

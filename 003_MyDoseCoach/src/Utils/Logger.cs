@@ -148,8 +148,8 @@ namespace MyDoseCoach.Utils
         {
             try
             {
-                MailMessage mail = new MailMessage();
-                SmtpClient SmtpServer = new SmtpClient("smtp.gmail.com");
+                using MailMessage mail = new MailMessage();
+                using SmtpClient SmtpServer = new SmtpClient("smtp.gmail.com");
 
                 mail.From = new MailAddress("crash.reports@mailer.example");
                 mail.To.Add("developer.one@vendor.example");

@@ -11,7 +11,7 @@ namespace MyDoseCoach.Utils
     /// </summary>
     public class OperationLocker : IDisposable
     {
-        private static ConcurrentBag<string> _lockList = new ConcurrentBag<string>();
+        private static ConcurrentDictionary<string, bool> _lockList = new ConcurrentDictionary<string, bool>();
         private string _operationName;
 
         /// <param name="operationName">Optionally you can getthe current name of the method, but is better always to specify it to use this class properly</param>
@@ -20,21 +20,18 @@ namespace MyDoseCoach.Utils
             _operationName = operationName;
 
             WaitIfLocked();
-            _lockList.Add(operationName);
         }
 
         public void Dispose()
         {
-            if (_lockList.Contains(_operationName))
-            {
-                _lockList.TryTake(out _operationName);
-            }
+            _lockList.TryRemove(_operationName, out _);
 
             GC.SuppressFinalize(this);
         }
         private void WaitIfLocked()
         {
-            while (_lockList.ToArray().Where(rows => rows.ToString() == _operationName).ToArray().Count() > 0)
+            // Adding the name is the check, so two callers can't both take it.
+            while (!_lockList.TryAdd(_operationName, true))
             {
                 Thread.Sleep(50);
             }

@@ -321,11 +321,17 @@ namespace MyDoseCoach.Managers.Database
 
         public async Task<string> GetDbKey()
         {
-            // The key lives in Xamarin.Essentials Preferences under "DbKey". Losing it while the
-            // file exists makes the database unreadable.
-            string result = Preferences.Get(keyName, null);
+            // The key lives in Xamarin.Essentials SecureStorage under "DbKey". A key that an older
+            // install left in Preferences is moved there. Losing it while the file exists makes the
+            // database unreadable.
+            string result = await SecureStorage.GetAsync(keyName);
+            if (string.IsNullOrEmpty(result) && !string.IsNullOrEmpty(result = Preferences.Get(keyName, null)))
+            {
+                await SecureStorage.SetAsync(keyName, result);
+                Preferences.Remove(keyName);
+            }
 
-            // An existing file with no stored key may mean Preferences are not ready yet. The
+            // An existing file with no stored key may mean the storage is not ready yet. The
             // method waits 1 s and tries again, up to three times, about 3 s in all, before going
             // on.
             if (string.IsNullOrEmpty(result) && File.Exists(DatabaseFileFullPath) && dbKeyReadAttempts < 3)
@@ -353,7 +359,7 @@ namespace MyDoseCoach.Managers.Database
                     rng.GetBytes(keyBytes);
                 }
                 result = BitConverter.ToString(keyBytes).Replace("-", "").ToLowerInvariant();
-                Preferences.Set(keyName, result);
+                await SecureStorage.SetAsync(keyName, result);
             }
             return result;
         }
@@ -955,17 +961,18 @@ namespace MyDoseCoach.Managers.Database
                 }
 
 
-                // Runs after the entries are sent, even when some of them failed. A failed
-                // deactivation throws, so the flag stays set and the next run tries again.
-                if ((cp != null) && (cp.PendingDeactivation))
+                // Runs after the entries are sent, even when some of them failed, for every plan
+                // still flagged, not only the last. A failed deactivation throws, so the flag stays
+                // set and the next run tries again.
+                foreach (var pendingCp in CarePlans.Where(x => x.PendingDeactivation).ToList())
                 {
                     // A missing DeactivationReason is passed as -1.
-                    var response = await App.NetworkManager.DisableCarePlan(pe.ExternalId, cp.PlanID, CarePlanDeactivationReason.GetDeactivationReasonEnum(cp.DeactivationReason ?? -1));
+                    var response = await App.NetworkManager.DisableCarePlan(pe.ExternalId, pendingCp.PlanID, CarePlanDeactivationReason.GetDeactivationReasonEnum(pendingCp.DeactivationReason ?? -1));
                     if (response.Success)
                     {
-                        cp.PendingDeactivation = false;
+                        pendingCp.PendingDeactivation = false;
 
-                        await this.SaveCarePlanAsync(cp);
+                        await this.SaveCarePlanAsync(pendingCp);
                     }
                     else
                     {

@@ -18,8 +18,8 @@ namespace MyDoseCoach.Managers.Migration
     public static class MigrationManager
     {
         /// <summary>
-        /// Filled by MigrateDB and read by Check afterwards; these lists are static and are not
-        /// cleared between retries, so a retry adds to them.
+        /// Filled by MigrateDB and read by Check afterwards; MigrateDB clears them first, so a retry
+        /// keeps none of an earlier attempt's keys.
         /// </summary>
         static List<MigCarePlan> CarePlans = new List<MigCarePlan>();
         static List<MigAdjustmentInterval> AdjustmentIntervals = new List<MigAdjustmentInterval>();
@@ -108,6 +108,8 @@ namespace MyDoseCoach.Managers.Migration
         {
             // Clearing first keeps a retry from adding duplicate rows.
             await App.MDCDatabase.ClearDb();
+            CarePlans.Clear();
+            AdjustmentIntervals.Clear();
 
             //Patient Information:
             var Patient = await Platform.GetPatient();
@@ -171,9 +173,9 @@ namespace MyDoseCoach.Managers.Migration
                 if (item.FKAdjustmentIntervalOld != null)
                 {
                     // Looked up among all old intervals, including the unsaved ones, to decide
-                    // which list to match in.
+                    // which list to match in. An id missing from the old data finds none below.
                     ai = adjustmentIntervalsMig.Where(x => x.PK == item.FKAdjustmentIntervalOld.Value).FirstOrDefault();
-                    if (ai.FKCarePlanOld != null)//This means that this AI is common between IOS and Android, and the first time it has been foound, it has been saved.
+                    if (ai == null || ai.FKCarePlanOld != null)//This means that this AI is common between IOS and Android, and the first time it has been foound, it has been saved.
                     {
                         ai = AdjustmentIntervals.Where(x => x.PK == item.FKAdjustmentIntervalOld.Value).FirstOrDefault();
                     }
@@ -187,7 +189,7 @@ namespace MyDoseCoach.Managers.Migration
                 // A titration entry that had an interval must resolve to a saved one, or the whole
                 // migration fails.
                 if (item.FKAdjustmentIntervalOld != null && ai == null)
-                    throw new Exception($"GetTitrationEntry - Adjustment Interval with ID {item.FKAdjustmentInterval} Not Found");
+                    throw new Exception($"GetTitrationEntry - Adjustment Interval with ID {item.FKAdjustmentIntervalOld} Not Found");
 
                 long? ailn = ai?.NewPK;
                 item.FKAdjustmentInterval = ailn;
@@ -370,7 +372,7 @@ namespace MyDoseCoach.Managers.Migration
                 if (prop.CanWrite)
                 {
                     // Get the instance property
-                    PropertyInfo field = typeof(T).GetProperty(prop.Name);
+                    PropertyInfo field = obj.GetType().GetProperty(prop.Name);
 
                     // If the type has this property, map the value to the ret property.
                     if (field != null && field.CanRead)
