@@ -369,8 +369,7 @@ namespace MyDoseCoach.Droid.TitrationEngine
         }
 
         /// <summary>
-        /// CarePlanJson and AdjustmentIntervalJson have only constructors from stored entities,
-        /// which Json.NET cannot call, so the plan is read from its JSON by key.
+        /// The plan is read from its JSON by key, into the stored-entity types the rules use.
         /// </summary>
         private static Plan ReadPlan(string careplan)
         {

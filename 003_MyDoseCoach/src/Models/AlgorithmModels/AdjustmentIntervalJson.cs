@@ -17,6 +17,11 @@ namespace MyDoseCoach.Models.AlgorithmModels
         public long MinValue { get; set; }
 
         /// <summary>
+        /// For Json.NET, which fills the fields from the JSON.
+        /// </summary>
+        public AdjustmentIntervalJson() { }
+
+        /// <summary>
         /// Copies the values across, so later changes to the entry are not reflected here.
         /// </summary>
         public AdjustmentIntervalJson(AdjustmentIntervalEntry interval)

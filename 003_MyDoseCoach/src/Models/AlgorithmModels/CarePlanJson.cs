@@ -16,6 +16,11 @@ namespace MyDoseCoach.Models.AlgorithmModels
         }
 
         /// <summary>
+        /// For Json.NET (FromJson), which fills the fields from the JSON.
+        /// </summary>
+        public CarePlanJson() { }
+
+        /// <summary>
         /// Required.Always makes deserialization throw if this key is missing or null. The same
         /// rule applies to every property below.
         /// </summary>
