@@ -138,13 +138,14 @@ namespace MyDoseCoach.Tests
             device.Tap("OK");
             device.WaitFor("A low blood sugar is below");
 
+            // A day inside the window takes any time, also one later in the day than now.
             var day = Day1.AddDays(-3);
             device.Send($"type #{device.Number(" : ")} 55");
             device.WaitFor("--- date dialog ---");
             device.Send($"date #{ItemAfter(device, "--- date dialog ---")} {day:yyyy-MM-dd}");
             device.WaitFor("--- time dialog ---");
-            device.Send($"time #{ItemAfter(device, "--- time dialog ---")} 06:45");
-            device.WaitFor("06:45 AM");
+            device.Send($"time #{ItemAfter(device, "--- time dialog ---")} 18:45");
+            device.WaitFor(":45 PM");
             device.Tap("Save");
             device.WaitFor("which is a low blood sugar");
             device.Tap("Yes");

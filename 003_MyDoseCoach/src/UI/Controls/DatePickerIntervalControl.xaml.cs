@@ -34,13 +34,14 @@ namespace MyDoseCoach.UI.Controls
 
             // Before Initialize runs no window exists, so times stay unconstrained.
             if (_Interval == null) { return; }
-            // Null bound means the time is unconstrained. For a window spanning two dates, the
-            // start date keeps only the minimum time and the end date only the maximum.
+            // Null bound means the time is unconstrained. For a window spanning more than one
+            // date, the start date keeps only the minimum time, the end date only the maximum, and
+            // the dates between take any time.
             TimeSpan? start = _Interval.Start.TimeOfDay, end = _Interval.End.TimeOfDay;
             if (_Interval.Start.Date != _Interval.End.Date)
             {
-                if (Date.Date == _Interval.Start.Date) { end = null; }
-                else { start = null; }
+                if (Date.Date != _Interval.End.Date) { end = null; }
+                if (Date.Date != _Interval.Start.Date) { start = null; }
             }
             MaximumTime = end;
             MinimumTime = start;
