@@ -103,10 +103,10 @@ namespace MyDoseCoach.UI.Views
                         case (int)MeasurementProtocols.DoseTaken:
 
                             CarePlanEntity carePlan = App.MDCDatabase.CarePlans.Where(x => x.Id == entry.FKCarePlan).FirstOrDefault();
-                            // A threshold of 0 or less disables the check. Otherwise a
-                            // recommendation below it is shown as -1; for example, with threshold
-                            // 2 and expected dose 1, the value is -1.
-                            bool recommendedBMinorThanThreshold = carePlan.MinDoseThreshold > 0 && entry.ExpectedDose < carePlan.MinDoseThreshold;
+                            // A threshold of 0 or less, or a plan no longer stored, disables the
+                            // check. Otherwise a recommendation below it is shown as -1; for
+                            // example, with threshold 2 and expected dose 1, the value is -1.
+                            bool recommendedBMinorThanThreshold = carePlan?.MinDoseThreshold > 0 && entry.ExpectedDose < carePlan.MinDoseThreshold;
 
                             record.Add(new InsulinHistoryItem
                             {
