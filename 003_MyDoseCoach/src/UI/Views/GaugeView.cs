@@ -169,17 +169,18 @@ namespace MyDoseCoach.UI.Views
             typeof(double),
             typeof(GaugeView),
             default(double) == default(double) ? 0.0 : (object)default(double),
-            defaultBindingMode: BindingMode.TwoWay);
+            defaultBindingMode: BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) => ((GaugeView)bindable).StartAnimation());
 
         public double Value
         {
             get { return (double)GetValue(ValueProperty); }
+            // Setting Value does not repaint directly. The change, through this setter or a
+            // binding, starts the animation, which drives AnimationValue, whose setter invalidates
+            // the surface on each frame.
             set
             {
                 SetValue(ValueProperty, value);
-                // Setting Value does not repaint directly. The animation drives AnimationValue,
-                // whose setter invalidates the surface on each frame.
-                StartAnimation();
             }
         }
 
@@ -479,10 +480,11 @@ namespace MyDoseCoach.UI.Views
             var r = circleR + RangeStrokeWidth + StrokeWidth / 2;
             var valueTextSize = paint.TextSize;
 
-            // The angle arrives in degrees as used by the arcs, so -90 is the top of the gauge and
-            // values grow clockwise. Angles in these bands push the label out by one text height;
-            // all others push it out by half of half the widest text.
-            if (angle <= 45 || angle >= 315 || (angle >= 135 && angle <= 225))
+            // The angle arrives in degrees as used by the arcs, so -90 is the top of the gauge, 90
+            // the bottom, and values grow clockwise up to 270. Labels within 45 degrees of the top
+            // or the bottom are pushed out by one text height; those at the sides by half of half
+            // the widest text.
+            if (angle <= -45 || angle >= 225 || (angle >= 45 && angle <= 135))
             {
                 r += valueTextSize;
             }
