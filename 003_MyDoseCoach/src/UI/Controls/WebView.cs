@@ -41,8 +41,9 @@ namespace MyDoseCoach.UI.Controls
         /// </summary>
         public WebView LoadResourceHtml(string resourceName, (string link, string text) buttonRight = default, (string link, string text) buttonLeft = default, Color foreColor = default, string bottomButtonResourceName = "link_wrapper.html",List<string> args=default)
         {
-            // ToHex gives "#AARRGGBB", so Substring(3) keeps only RRGGBB for the CSS color.
-            var foreColorString = foreColor.ToHex().Substring(3);
+            // ToHex gives "#AARRGGBB", so Substring(3) keeps only RRGGBB, and the hash that the
+            // placeholder's own marks took away is put back for the CSS color.
+            var foreColorString = "#" + foreColor.ToHex().Substring(3);
 
             //read body of html from resources
             var body = ResourceLoader.GetEmbeddedResourceString(resourceName);
@@ -77,7 +78,7 @@ namespace MyDoseCoach.UI.Controls
         /// </summary>
         public WebView LoadHTMLBody(string body, (string link, string text) buttonRight = default, (string link, string text) buttonLeft = default, Color foreColor = default, string bottomButtonResourceName = "link_wrapper.html", List<string> args = default)
         {
-            var foreColorString = foreColor.ToHex().Substring(3);
+            var foreColorString = "#" + foreColor.ToHex().Substring(3);
                         
             //read button of html from resources
             if (!string.IsNullOrWhiteSpace(buttonRight.text) && !string.IsNullOrWhiteSpace(buttonRight.link) && !string.IsNullOrWhiteSpace(bottomButtonResourceName))
@@ -123,7 +124,7 @@ namespace MyDoseCoach.UI.Controls
         public WebView LoadHtmlString(string message,Color foreColor=default)
         {
             var body = message;
-            var foreColorString = foreColor.ToHex().Substring(3);
+            var foreColorString = "#" + foreColor.ToHex().Substring(3);
 
             var sb = new StringBuilder(header).Replace("#forecolor#", foreColorString).Replace("#body#", body);
             var htmlString = sb.ToString();
