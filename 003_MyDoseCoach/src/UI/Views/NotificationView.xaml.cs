@@ -61,7 +61,7 @@ namespace MyDoseCoach.UI.Views
             if (Device.FlowDirection == FlowDirection.RightToLeft)
             { lbFBGText.Spans.Add(lbFBGIcon); lbFBGText.Spans.Add(DailyReadingTimeLbl); lbFBGText.Spans.Add(DailyReadingTimeAMPM); }
             else
-            { lbFBGText.Spans.Add(DailyReadingTimeAMPM); lbFBGText.Spans.Add(DailyReadingTimeLbl); lbFBGText.Spans.Add(lbFBGIcon); }
+            { lbFBGText.Spans.Add(DailyReadingTimeLbl); lbFBGText.Spans.Add(DailyReadingTimeAMPM); lbFBGText.Spans.Add(lbFBGIcon); }
             lbFBG.FormattedText = lbFBGText;
 
 
@@ -74,7 +74,7 @@ namespace MyDoseCoach.UI.Views
             if (Device.FlowDirection == FlowDirection.RightToLeft)
             { lbInsulinText.Spans.Add(lbInsulinIcon); lbInsulinText.Spans.Add(DoseReadingTimeLbl); lbInsulinText.Spans.Add(DoseReadingTimeLblAMPM); }
             else
-            { lbInsulinText.Spans.Add(DoseReadingTimeLblAMPM); lbInsulinText.Spans.Add(DoseReadingTimeLbl); lbInsulinText.Spans.Add(lbInsulinIcon); }
+            { lbInsulinText.Spans.Add(DoseReadingTimeLbl); lbInsulinText.Spans.Add(DoseReadingTimeLblAMPM); lbInsulinText.Spans.Add(lbInsulinIcon); }
             lbInsulin.FormattedText = lbInsulinText;
         }
 
