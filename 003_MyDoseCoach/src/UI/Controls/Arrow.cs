@@ -76,19 +76,20 @@ namespace MyDoseCoach.UI.Controls
 
             // The path is left open, so the stroke covers only the two slanted sides while the
             // fill still covers the whole triangle.
-            SkiaSharp.SKPath path = new SkiaSharp.SKPath();
+            using SkiaSharp.SKPath path = new SkiaSharp.SKPath();
             path.MoveTo(80, 50);
             path.LineTo(50, 100);
             path.LineTo(20, 50);
 
-            SkiaSharp.SKPaint fillPaint = new SkiaSharp.SKPaint()
+            using SkiaSharp.SKPaint fillPaint = new SkiaSharp.SKPaint()
             {
                 Style = SkiaSharp.SKPaintStyle.Fill,
                 Color = this.FillColor.ToSKColor()
             };
             // Fill goes first so the outline is drawn over it.
             Canvas.DrawPath(path, fillPaint);
-            Canvas.DrawPath(path, Paint);
+            using SkiaSharp.SKPaint strokePaint = Paint;
+            Canvas.DrawPath(path, strokePaint);
         }
     }
 }

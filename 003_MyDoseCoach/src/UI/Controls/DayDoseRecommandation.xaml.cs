@@ -47,9 +47,9 @@ namespace MyDoseCoach.UI.Controls
 			get
 			{
                 if (!ReverseOrder)
-                    return topItem.IsVisible;
+                    return topItem.Content.IsVisible;
 
-                return bottomItem.IsVisible;
+                return bottomItem.Content.IsVisible;
 			}
 			// Hides only the content and clears the background, so the item keeps its row and the
 			// layout does not shift.
@@ -82,7 +82,7 @@ namespace MyDoseCoach.UI.Controls
             set
             {
                 _lastItem = value;
-                SeparatorLine.StrokeColor = Color.Transparent;
+                SeparatorLine.StrokeColor = value ? Color.Transparent : Color.White;
                 bottomItem.BackgroundColor = value
                     ? (Color)Application.Current.Resources["Color_panel_insulin_header"]
                     : Color.White;

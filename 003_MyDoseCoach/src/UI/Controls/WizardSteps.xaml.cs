@@ -88,6 +88,7 @@ namespace MyDoseCoach.UI.Controls
 		private void Init()
         {
 			this.Children.Clear();
+			this.ColumnDefinitions.Clear();
 			// Only StepsNumber - 1 markers are built, with Index 0 to StepsNumber - 2. For
 			// example, StepsNumber 4 gives markers 0, 1 and 2. Each marker sits in the column
 			// matching its Index.

@@ -36,7 +36,7 @@ namespace MyDoseCoach.UI.Pages
     private void Button_Clicked_1(object sender, EventArgs e)
     {
       nextCulture++;
-      if (nextCulture == cultures.Count() - 1)
+      if (nextCulture == cultures.Count())
       {
         nextCulture = 0;
       }

@@ -247,10 +247,10 @@ namespace MyDoseCoach.UI.Pages
 
 		protected override bool OnBackButtonPressed()
 		{
-			// Steps start at 0, so the first step has nowhere to go back to. Returning true always
-			// consumes the hardware back press, so this never pops the page; only Close() leaves
-			// it.
-			if (CurrentSubPage > 0)
+			// Steps start at 0, so the first step has nowhere to go back to, and the summary after
+			// a care plan update offers no way back. Returning true always consumes the hardware
+			// back press, so this never pops the page; only Close() leaves it.
+			if (CurrentSubPage > 0 && !(CurrentSubPage == Steps.Summary && WizardMode == WizardMode.UPDATECAREPLAN))
 				SetSubPage(CurrentSubPage - 1);
 			return true;
 		}

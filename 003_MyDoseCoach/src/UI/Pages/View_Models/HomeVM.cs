@@ -489,9 +489,9 @@ namespace MyDoseCoach.UI.Pages.View_Models {
             string alertTitle = Strings.mainmenu_fbg_editable_dialog_title;
             string alertMessage = Strings.mainmenu_fbg_editable_dialog_message;
 
-            // Replaces the @Dose placeholder with the reading's value and unit. With a null entry,
-            // only the unit is inserted.
-            alertMessage = alertMessage.Replace("@Dose", ti?.VisualizationValue + " " + CarePlanManager.GetLocalizedBgUom(uom));
+            // Replaces the @Dose placeholder with the reading's value and the unit, which arrives
+            // localized. With a null entry, only the unit is inserted.
+            alertMessage = alertMessage.Replace("@Dose", ti?.VisualizationValue + " " + uom);
 
             var acceptFbgHypoButton = new ActionDialogButton(Strings.fbg_cannot_edit_hypo_enter_low_bg, () => LowFBGAction());
 
