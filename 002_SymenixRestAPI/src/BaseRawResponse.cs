@@ -49,7 +49,7 @@ namespace Symenix.RestAPI
             OnSetError(-4094, "Operation canceled");
         }
 
-        async void IResponse.SetResponseMessage(HttpResponseMessage msg)
+        void IResponse.SetResponseMessage(HttpResponseMessage msg)
         {
             Success = msg.IsSuccessStatusCode;
             StatusCode = (int)msg.StatusCode;
@@ -57,16 +57,17 @@ namespace Symenix.RestAPI
             
             if (msg.Headers.Date.HasValue)
             {
-                // Server's Date header, without its offset; local time is used only when the
+                // Server's Date header in local time; the local clock is used only when the
                 // header is absent.
-                Timestamp = msg.Headers.Date.Value.DateTime;
+                Timestamp = msg.Headers.Date.Value.LocalDateTime;
             }
             else
             {
                 Timestamp = DateTime.Now;
             }
 
-            var str = msg.Content != null ? await msg.Content.ReadAsStringAsync() : null;
+            // Waits for a body not yet buffered, so a read error reaches the caller.
+            var str = msg.Content != null ? msg.Content.ReadAsStringAsync().GetAwaiter().GetResult() : null;
 
             RawContent = str;
             

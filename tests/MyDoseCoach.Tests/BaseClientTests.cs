@@ -117,6 +117,34 @@ namespace MyDoseCoach.Tests
             Assert.Equal(-4093, response.StatusCode);
         }
 
+        // A body that arrives after its headers, not yet buffered.
+        class LateContent : HttpContent
+        {
+            protected override async Task SerializeToStreamAsync(System.IO.Stream stream, TransportContext context)
+            {
+                await Task.Delay(200);
+                var bytes = Encoding.UTF8.GetBytes("<html>");
+                await stream.WriteAsync(bytes, 0, bytes.Length);
+            }
+
+            protected override bool TryComputeLength(out long length)
+            {
+                length = -1;
+                return false;
+            }
+        }
+
+        [Fact]
+        public void UnbufferedBodyIsReadAndCheckedBeforeTheCallReturns()
+        {
+            IResponse response = new NameResponse();
+
+            response.SetResponseMessage(new HttpResponseMessage(HttpStatusCode.OK) { Content = new LateContent() });
+
+            Assert.Equal("<html>", response.RawContent);
+            Assert.Equal(-4093, response.StatusCode);
+        }
+
         [Fact]
         public async Task CancelledCallGivesCanceled()
         {
