@@ -118,9 +118,10 @@ namespace MyDoseCoach.Tests
         }
 
         /// <summary>
-        /// The server's saved state (patients, care plans, observations, ...).
+        /// The server's saved state (patients, care plans, observations, ...), its dates kept as
+        /// the strings sent.
         /// </summary>
-        public JObject State => JObject.Parse(File.ReadAllText(Path.Combine(folder, "state", "state.json")));
+        public JObject State => Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(File.ReadAllText(Path.Combine(folder, "state", "state.json")), new Newtonsoft.Json.JsonSerializerSettings { DateParseHandling = Newtonsoft.Json.DateParseHandling.None });
 
         /// <summary>
         /// Sets the server's clock to <paramref name="localTime"/> from now on (it keeps running),

@@ -89,6 +89,9 @@ namespace MyDoseCoach.Tests
             device.Tap("Save");
             device.WaitFor("\n  120\n");
             var reading = WaitForObservation(server, "FBGL", 120);
+            // Its times reach the server as the instants entered, in any zone (TZ=Asia/Kolkata too).
+            foreach (var time in new[] { "effective", "recorded" })
+                Assert.InRange(DateTimeOffset.Parse((string)reading["Body"][time], En) - new DateTimeOffset(Day1.AddHours(7.5)), TimeSpan.Zero, TimeSpan.FromMinutes(5));
 
             TapTile(device, "Fasting blood sugar");
             device.WaitFor("Change reading");
@@ -100,6 +103,17 @@ namespace MyDoseCoach.Tests
             var edited = WaitForObservation(server, "FBGL", 140);
             Assert.Equal((string)reading["DeviceDataId"], (string)edited["DeviceDataId"]);
             Assert.Single(Observations(server, "FBGL"));
+        }
+
+        [Fact]
+        public void ReadingWindowStaysOnItsDayWhenTheDoseWindowStartsTheDayBefore()
+        {
+            // A 01:00 dose has its window from 22:00 the day before; the 07:00 reading keeps its day.
+            using var server = new CareServerSession(seed => seed["carePlan"]["details"]["dailyDoseTime"] = 3600);
+            using var device = JobFlows.ActivateToHome(server);
+
+            var home = MoveClock(server, device, Day1.AddHours(7.5));
+            Assert.Contains("Enter your fasting blood sugar", home);
         }
 
         [Fact]

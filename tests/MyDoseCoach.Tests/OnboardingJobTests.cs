@@ -91,7 +91,8 @@ namespace MyDoseCoach.Tests
 
             var plan = server.State["Patients"][0]["CarePlans"].Last();
             Assert.Equal("active", (string)plan["status"]);
-            Assert.NotNull((string)plan["activated"]);
+            // The zone offset is sent in hours and minutes, e.g. +05:30.
+            Assert.Matches(@"^\d{4}-\d\d-\d\dT\d\d:\d\d:\d\d[+-]\d\d:\d\d$", (string)plan["activated"]);
             device.WaitFor("[notification] My Dose Coach: Time to check your fasting blood sugar.", TimeSpan.FromSeconds(60));
         }
 

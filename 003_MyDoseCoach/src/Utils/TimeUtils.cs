@@ -23,8 +23,8 @@ namespace MyDoseCoach.Utils
         //Maybe in a future version where we will support more devices server time zone will become important.
         public static string GetTimestampForServer(DateTime input)
         {
-            // "zz" gives a signed hour offset, for example "+10", without minutes.
-            return input.ToString("yyyy-MM-dd'T'HH:mm:sszz", CultureInfo.InvariantCulture); //example 2018-06-22T00:31:00+10:00
+            // "zzz" gives the signed offset in hours and minutes, for example "+10:00" or "+05:30".
+            return input.ToString("yyyy-MM-dd'T'HH:mm:sszzz", CultureInfo.InvariantCulture); //example 2018-06-22T00:31:00+10:00
         }
 
         public static DateTime GetUTCDateForVerificationEntry(string remoteDate)
@@ -202,10 +202,10 @@ namespace MyDoseCoach.Utils
             var timeOfDayInSeconds = GetSecondsOfDay(time);
             var timeInNextDay = timeOfDayInSeconds + MIDNIGHT_SECONDS;
 
-            if (isStartRangeInPreviousDay && timeOfDayInSeconds >= startRange)
+            if (isStartRangeInPreviousDay && timeOfDayInSeconds >= startRange + MIDNIGHT_SECONDS)
             {
-                //We're between 0 (start of the day) and the start of the usual dose time. 
-                //We want to shift start of interval to previous day
+                //We're between the start of tomorrow's window, late today, and midnight.
+                //The date moves to the next day
                 date = date.AddDays(1);
             }
             else if (isEndRangeInNextDay && timeInNextDay >= MIDNIGHT_SECONDS && timeInNextDay < endRange)
