@@ -57,8 +57,7 @@ namespace MyDoseCoach.Resources
 
         public byte[] GetEmbeddedResourceBytes(string resourceFileName)
         {
-            // This stream is never disposed here; only the MemoryStream is.
-            Stream stream = GetEmbeddedResourceStream(resourceFileName);
+            using (Stream stream = GetEmbeddedResourceStream(resourceFileName))
             using (MemoryStream ms = new MemoryStream())
             {
                 stream.CopyTo(ms);

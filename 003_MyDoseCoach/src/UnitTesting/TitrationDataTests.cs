@@ -284,7 +284,7 @@ namespace MyDoseCoach.UnitTesting
             }
 
            
-            await TitrationEntry.CreateAndSaveInsulinEntry(value, (int)safety, currentDoseSuggestion.Value, App.Now, cp.DoseUOM, cp.Id, cp.MedicationBrandName, resetBaseline);
+            await TitrationEntry.CreateAndSaveInsulinEntry(value, (int)safety, currentDoseSuggestion?.Value ?? 0, App.Now, cp.DoseUOM, cp.Id, cp.MedicationBrandName, resetBaseline);
             if (currentDoseSuggestion != null)
             {
                 if (!currentDoseSuggestion.DoseSuggestionConfirmed.HasValue)

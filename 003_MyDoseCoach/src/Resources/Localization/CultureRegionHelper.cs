@@ -287,13 +287,14 @@ namespace MyDoseCoach.Resources.Localization
 
             // Drops a modifier suffix, so "sr_RS@latin" becomes "sr_RS". The index > 0 test keeps
             // a name that starts with '@'.
-            var index = NativeCultureName.IndexOf("@");
+            var cultureName = NativeCultureName;
+            var index = cultureName.IndexOf("@");
             if (index > 0)
             {
-                NativeCultureName = NativeCultureName.Substring(0, index);
+                cultureName = cultureName.Substring(0, index);
             }
 
-            var cultureName = NativeCultureName.Replace("_", "-");
+            cultureName = cultureName.Replace("_", "-");
             var split = cultureName.Split("-");
             // Exactly language and region are required, so "en" or "zh-Hans-CN" throws.
             if (split.Length != 2)

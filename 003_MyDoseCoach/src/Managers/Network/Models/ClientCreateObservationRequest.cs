@@ -94,8 +94,7 @@ namespace MyDoseCoach.Managers.Network.Models
             EffectiveDateTimeStamp = DateUtils.GetTimestampForServer(ti.DateSpecifiedByUser);
             EffectiveTimeZone = DateUtils.GetTimeZoneForServer(ti.DateSpecifiedByUser);
             RecordedDateTimeStamp = DateUtils.GetTimestampForServer(ti.DateRecorded);
-            // The recorded zone comes from the user-specified date, not from DateRecorded.
-            RecordedTimeZone = DateUtils.GetTimeZoneForServer(ti.DateSpecifiedByUser);
+            RecordedTimeZone = DateUtils.GetTimeZoneForServer(ti.DateRecorded);
             // Reported uses the device clock directly, not App.Now as elsewhere.
             ReportedDateTimeStamp = DateUtils.GetTimestampForServer(DateTime.Now);
             ReportedTimeZone = DateUtils.GetTimeZoneForServer(DateTime.Now);
