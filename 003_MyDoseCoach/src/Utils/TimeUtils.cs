@@ -171,7 +171,7 @@ namespace MyDoseCoach.Utils
             }
 
             // Locked out only while the returned date is still in the future relative to App.Now.
-            return denyUserDate.Value.CompareTo(currentTime) > 0;
+            return denyUserDate.Value.ToUniversalTime().CompareTo(currentTime.ToUniversalTime()) > 0;
         }
 
         private static bool DetectTimeShiftSettings()
