@@ -325,10 +325,14 @@ namespace MyDoseCoach.Managers.Database
             // install left in Preferences is moved there. Losing it while the file exists makes the
             // database unreadable.
             string result = await SecureStorage.GetAsync(keyName);
-            if (string.IsNullOrEmpty(result) && !string.IsNullOrEmpty(result = Preferences.Get(keyName, null)))
+            if (string.IsNullOrEmpty(result))
             {
-                await SecureStorage.SetAsync(keyName, result);
-                Preferences.Remove(keyName);
+                result = Preferences.Get(keyName, null);
+                if (!string.IsNullOrEmpty(result))
+                {
+                    await SecureStorage.SetAsync(keyName, result);
+                    Preferences.Remove(keyName);
+                }
             }
 
             // An existing file with no stored key may mean the storage is not ready yet. The
