@@ -8,7 +8,7 @@ using Xunit;
 namespace MyDoseCoach.Tests
 {
     /// <summary>
-    /// The home jobs (issue 9) through the device: readings, doses, the dose suggestion, the tabs,
+    /// The home jobs through the device: readings, doses, the dose suggestion, the tabs,
     /// reminders and sync. The sample plan allows readings 04:00-10:00 and doses 18:00-24:00, so
     /// the tests move the app's clock with the mock date of DeveloperSettings, days after the
     /// activation, and the server's clock along with it (else the app reports a wrong time).
