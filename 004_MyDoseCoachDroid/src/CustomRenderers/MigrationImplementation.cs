@@ -88,7 +88,7 @@ namespace MyDoseCoach.Droid.CustomRenderers
         /// Returns 1 when CARE_PLAN has a LICENSE_ACTIVE column and 0 when it does not.
         /// GetCarePlans picks its query from this value.
         /// </summary>
-        private async Task<int> GetDbVersione()
+        private async Task<int> GetDbVersion()
         {
             return await Connection.ExecuteScalarAsync<int>(@"SELECT
                                                                Count(1)
@@ -109,7 +109,7 @@ namespace MyDoseCoach.Droid.CustomRenderers
             if (File.Exists(dbPath))
             {
                 await OpenDatabase();
-                DBVersion = await GetDbVersione();
+                DBVersion = await GetDbVersion();
 
                 return true;
             }
