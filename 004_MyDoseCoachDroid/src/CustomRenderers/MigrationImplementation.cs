@@ -64,8 +64,7 @@ namespace MyDoseCoach.Droid.CustomRenderers
 
         private async Task OpenDatabase()
         {
-            string databaseKey = GetDatabaseKey();
-            var key = databaseKey;
+            var key = GetDatabaseKey();
 
             // The lambda is the post-key action, so these settings apply after the key is set.
             // They must match the settings the file was written with, or its pages cannot be
@@ -80,8 +79,7 @@ namespace MyDoseCoach.Droid.CustomRenderers
                                                       PRAGMA cipher_kdf_algorithm = PBKDF2_HMAC_SHA1;");
             }, null, "yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'fff", true));
 
-            var sql = "PRAGMA busy_timeout=3000";
-            await Connection.ExecuteScalarAsync<int>(sql);
+            await Connection.ExecuteScalarAsync<int>("PRAGMA busy_timeout=3000");
         }
 
         /// <summary>
