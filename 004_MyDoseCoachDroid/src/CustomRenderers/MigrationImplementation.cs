@@ -12,6 +12,7 @@ using Android.Content;
 using MyDoseCoach.Managers;
 using MyDoseCoach.Managers.Migration;
 using MyDoseCoach.Models;
+using MyDoseCoach.Utils.Enums;
 
 using SQLite;
 
@@ -441,9 +442,9 @@ namespace MyDoseCoach.Droid.CustomRenderers
             {
                 CarePlanId = carePlans?.LastOrDefault()?.PlanID ?? string.Empty,
                 PatientExternalId = patient?.ExternalId ?? string.Empty,
-                TotalBG = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", 1)) ?? 0,
-                TotalDoseSuggestion = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", 0)) ?? 0,
-                TotalInsulin = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", 2)) ?? 0
+                TotalBG = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", (int)TitrationEntryDataTypeEnum.BloodGlucose)) ?? 0,
+                TotalDoseSuggestion = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", (int)TitrationEntryDataTypeEnum.DoseSuggestion)) ?? 0,
+                TotalInsulin = await Connection.ExecuteScalarAsync<double?>(string.Format("SELECT SUM(VALUE) FROM TITRATION_ENTRY WHERE DATA_TYPE={0}", (int)TitrationEntryDataTypeEnum.Doses)) ?? 0
             };
 
         }
