@@ -67,9 +67,7 @@ namespace Symenix.RestAPI
             }
 
             // Waits for a body not yet buffered, so a read error reaches the caller.
-            var str = msg.Content != null ? msg.Content.ReadAsStringAsync().GetAwaiter().GetResult() : null;
-
-            RawContent = str;
+            RawContent = msg.Content != null ? msg.Content.ReadAsStringAsync().GetAwaiter().GetResult() : null;
             
             // A subclass that sets its own error in OnContentReceived changes StatusCode, so the
             // generic -4093 error is skipped and its code kept.
