@@ -41,7 +41,7 @@ namespace MyDoseCoach.Managers
                 return;
             }
 
-            var ev = new AplitudeEvent()
+            var ev = new AmplitudeEvent()
             {
                 EventType = category,
                 EventProperty = new EventProperty() { Action = action, Label = label }

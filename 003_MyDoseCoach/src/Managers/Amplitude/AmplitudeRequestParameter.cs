@@ -11,6 +11,6 @@ namespace MyDoseCoach.Managers.Amplitude
         public string ApiKey { get; set; }
 
         [JsonProperty("events")]
-        public AplitudeEvent[] Events { get; set; }
+        public AmplitudeEvent[] Events { get; set; }
     }
 }

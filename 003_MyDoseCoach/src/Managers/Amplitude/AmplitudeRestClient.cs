@@ -33,14 +33,14 @@ namespace MyDoseCoach.Managers.Amplitude
         /// Sends exactly one event per request. The current variant overwrites any variant already
         /// on the event.
         /// </summary>
-        public Task<AmplitudeResponse> RegisterEvent(AplitudeEvent ev)
+        public Task<AmplitudeResponse> RegisterEvent(AmplitudeEvent ev)
         {
             ev.Variant = Variant;
 
             JObject Param = (JObject)JToken.FromObject(new AmplitudeRequestParameter()
             {
                 ApiKey = authToken,
-                Events = new AplitudeEvent[] { ev }
+                Events = new AmplitudeEvent[] { ev }
             });
 
             // A default token is never cancelled, so the caller cannot cancel this call.

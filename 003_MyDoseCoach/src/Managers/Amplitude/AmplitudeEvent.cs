@@ -10,7 +10,7 @@ namespace MyDoseCoach.Managers.Amplitude
     /// One analytics event. The constructor fills the user and device fields; callers set EventType
     /// and EventProperty.
     /// </summary>
-    public class AplitudeEvent
+    public class AmplitudeEvent
     {
         [JsonProperty("user_id")]
         public string UserId { get; set; }
@@ -102,7 +102,7 @@ namespace MyDoseCoach.Managers.Amplitude
         /// Needs App.MDCDatabase ready and an IDeviceIDInterface registered with DependencyService
         /// before any event is built.
         /// </summary>
-        public AplitudeEvent()
+        public AmplitudeEvent()
         {
             // Both ids come from the same ExternalId. Without a patient, both are null.
             UserOroperties = new UserProperty()
