@@ -47,8 +47,8 @@ namespace MyDoseCoach.Managers
                 EventProperty = new EventProperty() { Action = action, Label = label }
             };
             ev.UserId = ev.UserId ?? userId;
-            ev.UserOroperties.HashedUserID = ev.UserOroperties.HashedUserID ?? userId;
-            ev.UserOroperties.HostName = ev.UserOroperties.HostName ?? host;
+            ev.UserProperties.HashedUserID = ev.UserProperties.HashedUserID ?? userId;
+            ev.UserProperties.HostName = ev.UserProperties.HostName ?? host;
             client.SetVariant(App.MDCDatabase.GetLastCarePlan()?.Variant);
 
             Task.Run(async () =>

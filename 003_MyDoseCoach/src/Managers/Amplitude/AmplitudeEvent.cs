@@ -41,7 +41,7 @@ namespace MyDoseCoach.Managers.Amplitude
         public EventProperty EventProperty { get; set; }
 
         [JsonProperty("user_properties")]
-        public UserProperty UserOroperties { get; set; }
+        public UserProperty UserProperties { get; set; }
 
         [JsonProperty("app_version")]
         public string AppVersion { get; set; }
@@ -105,7 +105,7 @@ namespace MyDoseCoach.Managers.Amplitude
         public AmplitudeEvent()
         {
             // Both ids come from the same ExternalId. Without a patient, both are null.
-            UserOroperties = new UserProperty()
+            UserProperties = new UserProperty()
             {
                 HostName = App.MDCDatabase.GetSetting(Database.DbSettings.Host),
                 HashedUserID = App.MDCDatabase.Patient()?.ExternalId
