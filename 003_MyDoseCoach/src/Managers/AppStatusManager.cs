@@ -24,7 +24,7 @@ namespace MyDoseCoach.Managers
 
         public event EventHandler<MDCAppStatus?> AppStatusChanged;
         public event EventHandler UpdateAppStatusStarted;
-        public event EventHandler UpdateAppStatusStoped;
+        public event EventHandler UpdateAppStatusStopped;
 
         public bool IsCritical => _appStatus != null && CriticalStatuses.Contains((MDCAppStatus)_appStatus);
 
@@ -96,7 +96,7 @@ namespace MyDoseCoach.Managers
 
             try
             {
-                // Returning here still runs the finally block, so UpdateAppStatusStoped fires
+                // Returning here still runs the finally block, so UpdateAppStatusStopped fires
                 // without a matching UpdateAppStatusStarted.
                 if (IsCritical)
                 {
@@ -152,7 +152,7 @@ namespace MyDoseCoach.Managers
             finally
             {
                 semaphoreSlim.Release();
-                UpdateAppStatusStoped?.Invoke(this, new System.EventArgs());
+                UpdateAppStatusStopped?.Invoke(this, new System.EventArgs());
 
                 Logger.LogInformation("Stop", "UpdateAppStatus");
             }

@@ -18,10 +18,10 @@ namespace MyDoseCoach.UI.Pages
             webView.IsVisible = false;
             App.StatusManager.AppStatusChanged += StatusManager_AppStatusChanged;
             App.StatusManager.UpdateAppStatusStarted += StatusManager_UpdateAppStatusStarted;
-            App.StatusManager.UpdateAppStatusStoped += StatusManager_UpdateAppStatusStoped;
+            App.StatusManager.UpdateAppStatusStopped += StatusManager_UpdateAppStatusStopped;
         }
 
-        private void StatusManager_UpdateAppStatusStoped(object sender, EventArgs e)
+        private void StatusManager_UpdateAppStatusStopped(object sender, EventArgs e)
         {
             IsBusy = false;
         }
