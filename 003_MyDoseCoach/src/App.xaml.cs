@@ -179,7 +179,7 @@ namespace MyDoseCoach
                 if (!string.IsNullOrWhiteSpace(server))
                 {
                     NetworkManager = new RestClient();
-                    NetworkManager.InitializeBaseAdrress(server);
+                    NetworkManager.InitializeBaseAddress(server);
                     if (lastCarePlan?.AuthenticationActive == true)
                     {
                         if (!Preferences.Get("showSetPassword", false))

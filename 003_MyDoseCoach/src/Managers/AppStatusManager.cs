@@ -371,7 +371,7 @@ namespace MyDoseCoach.Managers
             await App.MDCDatabase.SetSetting(DbSettings.Host, host);
 
             App.NetworkManager = new RestClient();
-            App.NetworkManager.InitializeBaseAdrress(host);
+            App.NetworkManager.InitializeBaseAddress(host);
 
             // Forces AfterDeviceSupportedChecks to start registration against the new host instead
             // of checking the care plan.

@@ -22,7 +22,7 @@ namespace MyDoseCoach.Managers.Network
 	public class RestClient : BaseClient
 	{
 		/// <summary>
-		/// The client is usable only after InitializeBaseAdrress has set a non-blank base address.
+		/// The client is usable only after InitializeBaseAddress has set a non-blank base address.
 		/// </summary>
 		public bool IsInitialized => !String.IsNullOrWhiteSpace(BaseAddress);
 		/// <summary>
@@ -45,7 +45,7 @@ namespace MyDoseCoach.Managers.Network
 			UserAgent = "MyDoseCoach";
 		}
 
-		public void InitializeBaseAdrress(string host)
+		public void InitializeBaseAddress(string host)
 		{
 			BaseAddress = EndPoints.MDCHost(host);
 		}
