@@ -287,7 +287,7 @@ namespace MyDoseCoach.Droid.CustomRenderers
             return carePlans.ToArray();
         }
 
-        public async Task<MigDateVerification[]> GetDataVerificationEtries()
+        public async Task<MigDateVerification[]> GetDateVerificationEntries()
         {
             var entries = await Connection.QueryAsync<MigDateVerification>(@"
                                                                         SELECT

@@ -14,7 +14,7 @@ namespace MyDoseCoach.Managers.Migration
         Task<long> GetPreferenceLong(string name);
         Task<MigPatient> GetPatient();
         Task<MigCarePlan[]> GetCarePlans();
-        Task<MigDateVerification[]> GetDataVerificationEtries();
+        Task<MigDateVerification[]> GetDateVerificationEntries();
         Task<MigAdjustmentInterval[]> GetAdjustmentInterval();
         Task<MigTitrationEntry[]> GetTitrationEntry();
         Task<DataIntegrity> GetDataIntegrity();

@@ -199,7 +199,7 @@ namespace MyDoseCoach.Managers.Migration
             }
 
             //DataVerification
-            foreach (var item in await Platform.GetDataVerificationEtries())
+            foreach (var item in await Platform.GetDateVerificationEntries())
             {
                 await App.MDCDatabase.SaveDateVerification(item.GetDateVerificationEntry());
             }
