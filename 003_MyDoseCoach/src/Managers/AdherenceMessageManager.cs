@@ -22,7 +22,7 @@ namespace MyDoseCoach.Managers
             }
             // The reading window of the day whose dose time sits in the middle of the dose window.
             var readingWindow = CarePlanManager.GetDailyReadingTimeInterval(window.Start + TimeSpan.FromTicks((window.End - window.Start).Ticks / 2));
-            return !App.MDCDatabase.TitrationEntrys(cp.Id).Any(x => x.DataType == (int)Utils.Enums.TitrationEntryDataTypeEnum.BLOOD_GLUCOSE_VALUE && x.BgFasting && readingWindow.Contains(x.DateSpecifiedByUser));
+            return !App.MDCDatabase.TitrationEntries(cp.Id).Any(x => x.DataType == (int)Utils.Enums.TitrationEntryDataTypeEnum.BLOOD_GLUCOSE_VALUE && x.BgFasting && readingWindow.Contains(x.DateSpecifiedByUser));
         }
 
         public static bool ShouldShowDoseAdherenceMessage(CarePlanEntity cp)
@@ -32,7 +32,7 @@ namespace MyDoseCoach.Managers
             {
                 return false;
             }
-            return !App.MDCDatabase.TitrationEntrys(cp.Id).Any(x => x.DataType == (int)Utils.Enums.TitrationEntryDataTypeEnum.INSULIN_DOSE && window.Contains(x.DateSpecifiedByUser));
+            return !App.MDCDatabase.TitrationEntries(cp.Id).Any(x => x.DataType == (int)Utils.Enums.TitrationEntryDataTypeEnum.INSULIN_DOSE && window.Contains(x.DateSpecifiedByUser));
         }
 
         public static void SaveLastInsulinDoseWindowEndTimeToSharedPrefs()

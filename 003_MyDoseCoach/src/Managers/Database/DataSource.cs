@@ -790,7 +790,7 @@ namespace MyDoseCoach.Managers.Database
         #endregion
 
         #region TitrationEntry
-        public List<TitrationEntry> TitrationEntrys(long carePlanId)
+        public List<TitrationEntry> TitrationEntries(long carePlanId)
         {
             return Titrations.Where(x => x.FKCarePlan == carePlanId).OrderBy(x => x.DateRecorded).ToList();
         }
@@ -920,7 +920,7 @@ namespace MyDoseCoach.Managers.Database
                 {
                     // Sends only the last plan's entries, and not notes. An entry is sent if it
                     // was never synced or if it was recorded after its last sync.
-                    foreach (TitrationEntry te in this.TitrationEntrys(cp.Id))
+                    foreach (TitrationEntry te in this.TitrationEntries(cp.Id))
                     {
                         if (te.DataType != (int)TitrationEntryDataTypeEnum.Notes)
                         {
