@@ -274,8 +274,6 @@ namespace MyDoseCoach.Managers.Database
                     dbKey = await GetDbKey();
                 }
 
-                object obj = dbKey;
-
                 Action<SQLiteConnection> onCreate = (db) =>
                         {
                             db.Execute(@"PRAGMA cipher_default_use_hmac = 1;
@@ -294,7 +292,7 @@ namespace MyDoseCoach.Managers.Database
                                                       PRAGMA page_size = 4096;");
                         };
 
-                connection = new SQLiteAsyncConnection(new SQLiteConnectionString(this.DatabaseFileFullPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false, obj, onCreate, onOpen, null, dateTimeFormat));
+                connection = new SQLiteAsyncConnection(new SQLiteConnectionString(this.DatabaseFileFullPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false, dbKey, onCreate, onOpen, null, dateTimeFormat));
 
                 // Order matters: the scripts must create or upgrade the tables before LoadData
                 // queries them.
@@ -428,7 +426,7 @@ namespace MyDoseCoach.Managers.Database
             // is set once per Initialize, after the upgrades.
             var timeoutPragma = $"PRAGMA busy_timeout=3000";
 
-            var count = await connection.ExecuteScalarAsync<int>(timeoutPragma);
+            await connection.ExecuteScalarAsync<int>(timeoutPragma);
         }
 
         /// <summary>
