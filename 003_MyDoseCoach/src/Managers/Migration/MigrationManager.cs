@@ -112,15 +112,15 @@ namespace MyDoseCoach.Managers.Migration
             AdjustmentIntervals.Clear();
 
             //Patient Information:
-            var Patient = await Platform.GetPatient();
+            var patient = await Platform.GetPatient();
 
-            if (Patient != null)
+            if (patient != null)
             {
-                var patientEntity = Patient.GetPatientEntry();
+                var patientEntity = patient.GetPatientEntry();
                 await App.MDCDatabase.SavePatientAsync(patientEntity);
                 // New keys are recorded so later records can be linked to rows created in this
                 // database.
-                Patient.NewPK = patientEntity.Id;
+                patient.NewPK = patientEntity.Id;
             }
 
 
@@ -158,10 +158,10 @@ namespace MyDoseCoach.Managers.Migration
             }
 
             //Titration Entry
-            var gfgs = await Platform.GetTitrationEntry();
-            for (int i = 0; i < gfgs.Length; i++)
+            var titrationEntries = await Platform.GetTitrationEntry();
+            for (int i = 0; i < titrationEntries.Length; i++)
             {
-                var item = gfgs[i];
+                var item = titrationEntries[i];
                 var cp = CarePlans.Where(x => x.PK == item.FKCarePlanOld).FirstOrDefault();
                 if (cp == null)
                     throw new Exception($"GetTitrationEntry - CarePlane with ID {item.FKCarePlanOld} Not Found");
@@ -207,16 +207,15 @@ namespace MyDoseCoach.Managers.Migration
 
             // Totals from both databases must match exactly, otherwise an exception is thrown and
             // Check retries or clears the database.
-            var NewDataIntegrity = await App.MDCDatabase.GetDataIntegrity();
-            DataIntegrity
-            DataIntegrity = await Platform.GetDataIntegrity();
+            var newDataIntegrity = await App.MDCDatabase.GetDataIntegrity();
+            var oldDataIntegrity = await Platform.GetDataIntegrity();
 
-            if (!NewDataIntegrity.Equals(DataIntegrity))
+            if (!newDataIntegrity.Equals(oldDataIntegrity))
             {
                 throw new Exception($"Migration Failed (Data Integrity)\n" + $"OLD:\n" +
-                    $"{DataIntegrity}\n" +
+                    $"{oldDataIntegrity}\n" +
                     $"New:\n" +
-                    $"{NewDataIntegrity}");
+                    $"{newDataIntegrity}");
             }
 
 
