@@ -191,8 +191,7 @@ namespace MyDoseCoach.Managers.Migration
                 if (item.FKAdjustmentIntervalOld != null && ai == null)
                     throw new Exception($"GetTitrationEntry - Adjustment Interval with ID {item.FKAdjustmentIntervalOld} Not Found");
 
-                long? ailn = ai?.NewPK;
-                item.FKAdjustmentInterval = ailn;
+                item.FKAdjustmentInterval = ai?.NewPK;
 
 
                 await App.MDCDatabase.SaveTitrationEntry(item.GetTitrationEntry());
