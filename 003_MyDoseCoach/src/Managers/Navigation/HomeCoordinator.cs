@@ -52,8 +52,8 @@ namespace MyDoseCoach.Managers.Navigation
         /// </summary>
         public void StartInsulinPage(double insulinValue, TitrationEntry ti = null, bool fromDoseSuggestionPage = false)
         {
-            var EditInsulinPage = new EditInsulinPage(insulinValue, ti, fromDoseSuggestionPage);
-            EditInsulinPage.Show(false);
+            var editInsulinPage = new EditInsulinPage(insulinValue, ti, fromDoseSuggestionPage);
+            editInsulinPage.Show(false);
         }
 
         public void StartLBGPage()
@@ -68,8 +68,8 @@ namespace MyDoseCoach.Managers.Navigation
         /// </summary>
         public void StartDoseSuggestion(TitrationEntry ds, int maxDose, int? maxThreshold, int? minThreshold)
         {
-            var DoseRecommendationPage = new DoseRecommendationPage(ds, maxDose, maxThreshold, minThreshold);
-            DoseRecommendationPage.Show(false);
+            var doseRecommendationPage = new DoseRecommendationPage(ds, maxDose, maxThreshold, minThreshold);
+            doseRecommendationPage.Show(false);
         }
     }
 }
