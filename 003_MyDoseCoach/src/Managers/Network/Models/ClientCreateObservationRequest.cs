@@ -99,20 +99,20 @@ namespace MyDoseCoach.Managers.Network.Models
             ReportedDateTimeStamp = DateUtils.GetTimestampForServer(DateTime.Now);
             ReportedTimeZone = DateUtils.GetTimeZoneForServer(DateTime.Now);
 
-            CarePlanEntity CarePlan = ti.GetCarePlan();
+            CarePlanEntity carePlan = ti.GetCarePlan();
             // The care plan also supplies the units: glucose units for glucose entries, dose units
             // for all other types.
-            CarePlanId = CarePlan.PlanID;
+            CarePlanId = carePlan.PlanID;
 
             if (dataType == TitrationEntryDataTypeEnum.BLOOD_GLUCOSE_VALUE)
             {
                 Value = ti.Value;
-                UnitsOfMeasurement = CarePlan.BgUOM;
+                UnitsOfMeasurement = carePlan.BgUOM;
             }
             else
             {
                 Value = ti.Value;
-                UnitsOfMeasurement = CarePlan.DoseUOM;
+                UnitsOfMeasurement = carePlan.DoseUOM;
             }
             ObservationIdentifier = ConfigurationManager.GetServerSyncUUID();
             // The sync id followed by the local entry id makes a device-side key, e.g. sync id
