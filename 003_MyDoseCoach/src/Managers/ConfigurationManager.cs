@@ -43,10 +43,10 @@ namespace MyDoseCoach.Managers
         public static void StoreServerSyncUUIDForObservations(long careID)
         {
             string storedUUID = GetServerSyncUUID();
-            long storedCpIp = GetServerSyncCpId();
+            long storedCpId = GetServerSyncCpId();
 
             // Store this UUID if one has not already been stored, or the active careplan id differs from the one stored
-            if (string.IsNullOrWhiteSpace(storedUUID) || storedCpIp != careID)
+            if (string.IsNullOrWhiteSpace(storedUUID) || storedCpId != careID)
             {
                 string newUUID = Guid.NewGuid().ToString();
                 Preferences.Set("UUID", newUUID);
