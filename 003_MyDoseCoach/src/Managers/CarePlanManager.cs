@@ -396,12 +396,12 @@ namespace MyDoseCoach.Managers
                         await ThemesManager.SetThemeForAppBasedOnDrug(savingCp.MedicationBrandName);
                         var showWizardPage = Preferences.Get("showWizardPage", false);
                         var showEulaPage = Preferences.Get("showEulaPage", false);
-                        var showPrivacPage = Preferences.Get("showPrivacyPage", false);
+                        var showPrivacyPage = Preferences.Get("showPrivacyPage", false);
                         var showResearchPage = Preferences.Get("showScientificResearch", false);
 
                         // When none of the onboarding pages are flagged, the app only reports the
                         // plan as pending. Otherwise onboarding restarts on the main thread.
-                        if (!showWizardPage && !showEulaPage && !showPrivacPage && !showResearchPage)
+                        if (!showWizardPage && !showEulaPage && !showPrivacyPage && !showResearchPage)
                         {
                             App.StatusManager.SetStatus(MDCAppStatus.STATUS_CARE_PENDING);
                         }
