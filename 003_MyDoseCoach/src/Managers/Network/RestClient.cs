@@ -159,17 +159,17 @@ namespace MyDoseCoach.Managers.Network
 		{
 			RemoteDate = remoteDate;
 			var now = App.Now;
-			var obj = new DateVerificationEntry();
-			obj.RemoteDate = remoteDate;
-			obj.LocalDate = now.ToUniversalTime();
+			var entry = new DateVerificationEntry();
+			entry.RemoteDate = remoteDate;
+			entry.LocalDate = now.ToUniversalTime();
 			// Local offset in seconds, e.g. +3600 for UTC+1.
 			var localTimeZoneOffset = (now - now.ToUniversalTime()).TotalSeconds;
 			// Moves UTC back by the local offset, e.g. 12:00 UTC at UTC+1 becomes 11:00.
-			obj.LocalizedDate = now.ToUniversalTime().AddSeconds(-localTimeZoneOffset);
+			entry.LocalizedDate = now.ToUniversalTime().AddSeconds(-localTimeZoneOffset);
 			// A positive delta means the device clock is ahead of the server.
-			obj.LocalDelta = (int)(now.ToUniversalTime() - remoteDate).TotalSeconds;
-			obj.LocalizedDelta = (int)(obj.LocalizedDate - remoteDate).TotalSeconds;
-			await App.MDCDatabase.SaveDateVerification(obj);
+			entry.LocalDelta = (int)(now.ToUniversalTime() - remoteDate).TotalSeconds;
+			entry.LocalizedDelta = (int)(entry.LocalizedDate - remoteDate).TotalSeconds;
+			await App.MDCDatabase.SaveDateVerification(entry);
 		}
 
 		// status
