@@ -6,7 +6,7 @@ namespace MyDoseCoach.Managers.Network.Models
     public class ClientCreateObservationResponse : BaseMDCResponse
     {
         [JsonProperty("data")]
-        public ClientCreateObservationRequest[] observationRequests { get; set; }
+        public ClientCreateObservationRequest[] ObservationRequests { get; set; }
 
         /// <summary>
         /// Throws if the response had no "data" array.
@@ -14,7 +14,7 @@ namespace MyDoseCoach.Managers.Network.Models
         [JsonIgnore]
         public ClientCreateObservationRequest FirstElement
         {
-            get => observationRequests.FirstOrDefault();
+            get => ObservationRequests.FirstOrDefault();
         }
     }
 }
