@@ -306,7 +306,7 @@ namespace MyDoseCoach.Managers.Network.Models {
         public string CountryCode { get; set; }
 
         [JsonProperty("active")]
-        public int active { get; set; }
+        public int Active { get; set; }
 
         [JsonProperty("doselevelUnitType")]
         public int DoselevelUnitType { get; set; }
