@@ -313,7 +313,7 @@ namespace MyDoseCoach.Managers
                         // low blood sugar.
                         if (cp.DeactivationDate != null)
                         {
-                            if (cp.DeactivationReason == 9) // dose not safe
+                            if (cp.DeactivationReason == (int)CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ENTERED_UNSAFE_DOSE) // dose not safe
                             {
                                 // treat the same as deactivated by hcp
                                 App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED);
@@ -364,7 +364,7 @@ namespace MyDoseCoach.Managers
                      * the one we've been using, delete the session settings (lock screen info) and move to the
                      * deactivated screen
                      */
-                    await App.MDCDatabase.DeactivateActiveCarePlan(8, data.Created, false);
+                    await App.MDCDatabase.DeactivateActiveCarePlan((int)CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ACTIVATED_OTHER_PLAN, data.Created, false);
                     await App.MDCDatabase.DeleteSessionSettings();
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED);
                     return;
@@ -380,8 +380,8 @@ namespace MyDoseCoach.Managers
 
                         // Active and other pending plans are deactivated with code 3. The incoming
                         // plan's own ID is passed so it is excluded.
-                        await App.MDCDatabase.DeactivateActiveCarePlan(3, data.Created, false);
-                        await App.MDCDatabase.DeactivatePendingCarePlans(3, data.Created, false, savingCp.PlanID);
+                        await App.MDCDatabase.DeactivateActiveCarePlan((int)CarePlanDeactivationReason.CarePlanDeactivationReasons.HCP_UPDATED, data.Created, false);
+                        await App.MDCDatabase.DeactivatePendingCarePlans((int)CarePlanDeactivationReason.CarePlanDeactivationReasons.HCP_UPDATED, data.Created, false, savingCp.PlanID);
 
                         bool carePlanExist = (App.MDCDatabase.GetPendingCarePlans().Where(x => x.PlanID == savingCp.PlanID)).FirstOrDefault() == null ? false : true;
                         // An existing pending copy is not saved again, so its adjustment intervals
@@ -443,7 +443,7 @@ namespace MyDoseCoach.Managers
         {
             if (cp.HypoOptions == HypoOptionsEnum.GetHypoOptionsFromString("call_provider_and_end"))
             {
-                await App.MDCDatabase.DeactivateActiveCarePlan(1, App.Now, true);
+                await App.MDCDatabase.DeactivateActiveCarePlan((int)CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ENTERED_HYPO, App.Now, true);
                 await FBGDialogUtils.ShowCallHCPDialog(cp);
                 App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED_LOW_BG);
             }
