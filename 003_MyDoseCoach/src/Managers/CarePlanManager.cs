@@ -235,7 +235,7 @@ namespace MyDoseCoach.Managers
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_CHECK_CARE_PLAN_EXPIRED);
                     return;
                 }
-                else if (data?.Version != null && data.Version > 3)
+                else if (data?.Version != null && data.Version > Constants.CurrentSupportedCarePlanVersion)
                 {
                     App.StatusManager.SetStatus(MDCAppStatus.STATUS_NEW_VERSION_AVAILABLE);
                     return;
