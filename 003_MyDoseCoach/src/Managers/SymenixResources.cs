@@ -71,7 +71,7 @@ namespace MyDoseCoach.Managers
         /// </summary>
         public static (bool IsSymenixResource, string Document) GetResourceType(LocalizedFileType fileType, string iso2)
         {
-            var file = App.MDCDatabase.GetLocalizedFileAsync(fileType, iso2);
+            var file = App.MDCDatabase.GetLocalizedFile(fileType, iso2);
             if (file == null || String.IsNullOrWhiteSpace(file.FileContent))
             {
                 return (true, "<p>" + Strings.ERROR_NETWORKING_PROBLEM + "</p>");

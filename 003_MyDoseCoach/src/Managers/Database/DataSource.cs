@@ -653,7 +653,7 @@ namespace MyDoseCoach.Managers.Database
         #endregion
 
         #region LocalizedFile
-        public LocalizedFile GetLocalizedFileAsync(LocalizedFile.LocalizedFileType fileType, string iso2)
+        public LocalizedFile GetLocalizedFile(LocalizedFile.LocalizedFileType fileType, string iso2)
         {
             if (string.IsNullOrWhiteSpace(iso2))
             {
@@ -710,7 +710,7 @@ namespace MyDoseCoach.Managers.Database
 
         public int? GetRevisionLocalizedFileAsync(LocalizedFile.LocalizedFileType fileType, string iso2 = "")
         {
-            LocalizedFile file = this.GetLocalizedFileAsync(fileType, iso2);
+            LocalizedFile file = this.GetLocalizedFile(fileType, iso2);
             return file?.Version;
         }
 
