@@ -667,7 +667,7 @@ namespace MyDoseCoach.Managers.Database
             }
         }
 
-        public List<LocalizedFile> GetLocalizedFilesAsync(string language, string variant = "")
+        public List<LocalizedFile> GetLocalizedFiles(string language, string variant = "")
         {
             // Language files come first, then variant files. For each type, ISO2 and ISOType, the
             // loop keeps the highest Version.
