@@ -708,7 +708,7 @@ namespace MyDoseCoach.Managers.Database
             return currentFiles;
         }
 
-        public int? GetRevisionLocalizedFileAsync(LocalizedFile.LocalizedFileType fileType, string iso2 = "")
+        public int? GetRevisionLocalizedFile(LocalizedFile.LocalizedFileType fileType, string iso2 = "")
         {
             LocalizedFile file = this.GetLocalizedFile(fileType, iso2);
             return file?.Version;
