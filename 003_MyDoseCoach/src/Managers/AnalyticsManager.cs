@@ -41,14 +41,14 @@ namespace MyDoseCoach.Managers
                 return;
             }
 
-            var ev = new AplitudeEvent()
+            var ev = new AmplitudeEvent()
             {
                 EventType = category,
                 EventProperty = new EventProperty() { Action = action, Label = label }
             };
             ev.UserId = ev.UserId ?? userId;
-            ev.UserOroperties.HashedUserID = ev.UserOroperties.HashedUserID ?? userId;
-            ev.UserOroperties.HostName = ev.UserOroperties.HostName ?? host;
+            ev.UserProperties.HashedUserID = ev.UserProperties.HashedUserID ?? userId;
+            ev.UserProperties.HostName = ev.UserProperties.HostName ?? host;
             client.SetVariant(App.MDCDatabase.GetLastCarePlan()?.Variant);
 
             Task.Run(async () =>

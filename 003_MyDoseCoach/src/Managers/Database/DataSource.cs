@@ -274,8 +274,6 @@ namespace MyDoseCoach.Managers.Database
                     dbKey = await GetDbKey();
                 }
 
-                object obj = dbKey;
-
                 Action<SQLiteConnection> onCreate = (db) =>
                         {
                             db.Execute(@"PRAGMA cipher_default_use_hmac = 1;
@@ -294,7 +292,7 @@ namespace MyDoseCoach.Managers.Database
                                                       PRAGMA page_size = 4096;");
                         };
 
-                connection = new SQLiteAsyncConnection(new SQLiteConnectionString(this.DatabaseFileFullPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false, obj, onCreate, onOpen, null, dateTimeFormat));
+                connection = new SQLiteAsyncConnection(new SQLiteConnectionString(this.DatabaseFileFullPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, false, dbKey, onCreate, onOpen, null, dateTimeFormat));
 
                 // Order matters: the scripts must create or upgrade the tables before LoadData
                 // queries them.
@@ -428,7 +426,7 @@ namespace MyDoseCoach.Managers.Database
             // is set once per Initialize, after the upgrades.
             var timeoutPragma = $"PRAGMA busy_timeout=3000";
 
-            var count = await connection.ExecuteScalarAsync<int>(timeoutPragma);
+            await connection.ExecuteScalarAsync<int>(timeoutPragma);
         }
 
         /// <summary>
@@ -655,7 +653,7 @@ namespace MyDoseCoach.Managers.Database
         #endregion
 
         #region LocalizedFile
-        public LocalizedFile GetLocalizedFileAsync(LocalizedFile.LocalizedFileType fileType, string iso2)
+        public LocalizedFile GetLocalizedFile(LocalizedFile.LocalizedFileType fileType, string iso2)
         {
             if (string.IsNullOrWhiteSpace(iso2))
             {
@@ -669,7 +667,7 @@ namespace MyDoseCoach.Managers.Database
             }
         }
 
-        public List<LocalizedFile> GetLocalizedFilesAsync(string language, string variant = "")
+        public List<LocalizedFile> GetLocalizedFiles(string language, string variant = "")
         {
             // Language files come first, then variant files. For each type, ISO2 and ISOType, the
             // loop keeps the highest Version.
@@ -710,9 +708,9 @@ namespace MyDoseCoach.Managers.Database
             return currentFiles;
         }
 
-        public int? GetRevisionLocalizedFileAsync(LocalizedFile.LocalizedFileType fileType, string iso2 = "")
+        public int? GetRevisionLocalizedFile(LocalizedFile.LocalizedFileType fileType, string iso2 = "")
         {
-            LocalizedFile file = this.GetLocalizedFileAsync(fileType, iso2);
+            LocalizedFile file = this.GetLocalizedFile(fileType, iso2);
             return file?.Version;
         }
 
@@ -790,7 +788,7 @@ namespace MyDoseCoach.Managers.Database
         #endregion
 
         #region TitrationEntry
-        public List<TitrationEntry> TitrationEntrys(long carePlanId)
+        public List<TitrationEntry> TitrationEntries(long carePlanId)
         {
             return Titrations.Where(x => x.FKCarePlan == carePlanId).OrderBy(x => x.DateRecorded).ToList();
         }
@@ -920,7 +918,7 @@ namespace MyDoseCoach.Managers.Database
                 {
                     // Sends only the last plan's entries, and not notes. An entry is sent if it
                     // was never synced or if it was recorded after its last sync.
-                    foreach (TitrationEntry te in this.TitrationEntrys(cp.Id))
+                    foreach (TitrationEntry te in this.TitrationEntries(cp.Id))
                     {
                         if (te.DataType != (int)TitrationEntryDataTypeEnum.Notes)
                         {

@@ -10,7 +10,7 @@ namespace MyDoseCoach.Managers.Amplitude
     /// One analytics event. The constructor fills the user and device fields; callers set EventType
     /// and EventProperty.
     /// </summary>
-    public class AplitudeEvent
+    public class AmplitudeEvent
     {
         [JsonProperty("user_id")]
         public string UserId { get; set; }
@@ -41,7 +41,7 @@ namespace MyDoseCoach.Managers.Amplitude
         public EventProperty EventProperty { get; set; }
 
         [JsonProperty("user_properties")]
-        public UserProperty UserOroperties { get; set; }
+        public UserProperty UserProperties { get; set; }
 
         [JsonProperty("app_version")]
         public string AppVersion { get; set; }
@@ -102,10 +102,10 @@ namespace MyDoseCoach.Managers.Amplitude
         /// Needs App.MDCDatabase ready and an IDeviceIDInterface registered with DependencyService
         /// before any event is built.
         /// </summary>
-        public AplitudeEvent()
+        public AmplitudeEvent()
         {
             // Both ids come from the same ExternalId. Without a patient, both are null.
-            UserOroperties = new UserProperty()
+            UserProperties = new UserProperty()
             {
                 HostName = App.MDCDatabase.GetSetting(Database.DbSettings.Host),
                 HashedUserID = App.MDCDatabase.Patient()?.ExternalId
