@@ -44,7 +44,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
 
             for (int day = 1; day <= days; day++)
             {
-                var item = new DayDoseRecommandation { DayNumber = day, ReverseOrder = doseFirst };
+                var item = new DayDoseRecommendation { DayNumber = day, ReverseOrder = doseFirst };
 
                 if (doseFirst && day == 1)
                     item.TopItemVisibility = false;

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace MyDoseCoach.UI.Controls
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class DayDoseRecommandation : Grid
+    public partial class DayDoseRecommendation : Grid
     {
         /// <summary>
         /// Day shown in the calendar label. Defaults to 1 and flows one way into the label's format
@@ -95,7 +95,7 @@ namespace MyDoseCoach.UI.Controls
             }
         }
 
-        public DayDoseRecommandation()
+        public DayDoseRecommendation()
         {
             InitializeComponent();
         }
