@@ -11,7 +11,7 @@ namespace MyDoseCoach.UI.Pages
 {
     /// <summary>
     /// Shows a dose suggestion that is not confirmed yet, with the care plan's dose plan (one
-    /// DosePlaneViewCell row per adjustment interval, the suggestion's interval marked). Confirm
+    /// DosePlanViewCell row per adjustment interval, the suggestion's interval marked). Confirm
     /// opens the insulin page from the suggestion, where saving the dose confirms it.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -89,7 +89,7 @@ namespace MyDoseCoach.UI.Pages
     }
 
     /// <summary>
-    /// One row of the dose plan as DosePlaneViewCell binds it.
+    /// One row of the dose plan as DosePlanViewCell binds it.
     /// </summary>
     public class DosePlaneItem
     {

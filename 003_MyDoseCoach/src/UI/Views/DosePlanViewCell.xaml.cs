@@ -4,9 +4,9 @@ using Xamarin.Forms.Xaml;
 namespace MyDoseCoach.UI.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class DosePlaneViewCell : ViewCell
+    public partial class DosePlanViewCell : ViewCell
     {
-        public DosePlaneViewCell()
+        public DosePlanViewCell()
         {
             // Loads the compiled XAML row; bindings read each item's BindingContext.
             InitializeComponent();
