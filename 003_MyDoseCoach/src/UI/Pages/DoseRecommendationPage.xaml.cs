@@ -69,9 +69,9 @@ namespace MyDoseCoach.UI.Pages
             if (cp != null)
             {
                 // Highest blood glucose range on top; each row's value is the low end of its range.
-                lvDosePlane.ItemsSource = App.MDCDatabase.GetAdjustmentIntervals(cp.Id)
+                lvDosePlan.ItemsSource = App.MDCDatabase.GetAdjustmentIntervals(cp.Id)
                     .OrderByDescending(x => x.MinValue)
-                    .Select(x => new DosePlaneItem(x, cp.BgUOM, x.Id == ds.FKAdjustmentInterval))
+                    .Select(x => new DosePlanItem(x, cp.BgUOM, x.Id == ds.FKAdjustmentInterval))
                     .ToList();
             }
         }
@@ -91,9 +91,9 @@ namespace MyDoseCoach.UI.Pages
     /// <summary>
     /// One row of the dose plan as DosePlanViewCell binds it.
     /// </summary>
-    public class DosePlaneItem
+    public class DosePlanItem
     {
-        public DosePlaneItem(AdjustmentIntervalEntry interval, string bgUom, bool youAreHere)
+        public DosePlanItem(AdjustmentIntervalEntry interval, string bgUom, bool youAreHere)
         {
             // Values are held in mg/dL and shown in the plan's unit.
             MinValue = bgUom == "mmol/L"
