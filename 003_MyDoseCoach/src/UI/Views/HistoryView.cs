@@ -39,11 +39,11 @@ namespace MyDoseCoach.UI.Views
 
             HistoryItems.Clear();
 
-            using (var executaionTime = new MyDoseCoach.Utils.ExecutionTime("History Refresh Data"))
+            using (var executionTime = new MyDoseCoach.Utils.ExecutionTime("History Refresh Data"))
             {
-                executaionTime.Step("Care Plan Read");
+                executionTime.Step("Care Plan Read");
 
-                executaionTime.Step("TitrationEntrys Read");
+                executionTime.Step("TitrationEntrys Read");
                 
                 // Newest first by the user's date, with the recorded time breaking ties, so each
                 // group's items are added in display order.
@@ -54,7 +54,7 @@ namespace MyDoseCoach.UI.Views
                     {
                         case (int)MeasurementProtocols.NewDoseCycle:
 
-                            var nddici = record.LastOrDefault();
+                            var lastItem = record.LastOrDefault();
 
                             // Any value other than false counts as visible.
                             if (entry.ShowUser != false)
@@ -62,7 +62,7 @@ namespace MyDoseCoach.UI.Views
                                 // Because entries arrive in descending order, repeated cycle
                                 // starts on the same date are adjacent. Comparing with the group's
                                 // last item collapses them into one marker.
-                                if(nddici.GetType() != typeof(NewDoseCycleHistoryItem) || nddici.Date != entry.DateSpecifiedByUser)
+                                if(lastItem.GetType() != typeof(NewDoseCycleHistoryItem) || lastItem.Date != entry.DateSpecifiedByUser)
                                 {
                                     record.Add(new NewDoseCycleHistoryItem()
                                     {
@@ -146,7 +146,7 @@ namespace MyDoseCoach.UI.Views
                     }
                 }
 
-                executaionTime.Step("History Data refreshed");
+                executionTime.Step("History Data refreshed");
                 if (Device.RuntimePlatform == Device.iOS)
                 {
                     // Keep the list invisible while iOS lays it out, so the scroll jumps below are
@@ -173,7 +173,7 @@ namespace MyDoseCoach.UI.Views
                     list.ItemsSource = HistoryItems;
                 }
                 // Each Step call marks a timing checkpoint for this refresh.
-                executaionTime.Step("History viewed");
+                executionTime.Step("History viewed");
             }
         }
 
@@ -515,9 +515,9 @@ namespace MyDoseCoach.UI.Views
             }
         }
 
-        private object LoadInsulinTemplate() => new ih { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadInsulinTemplate() => new InsulinTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private sealed partial class ih
+        private sealed partial class InsulinTemplate
         {
             internal HistoryView root;
             internal object[] parentValues;
