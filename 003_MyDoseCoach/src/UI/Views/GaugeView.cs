@@ -51,7 +51,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.Unit),
             typeof(string),
             typeof(string),
-            default(string) == default(string) ? "mg/dL" : (object)default(string),
+            "mg/dL",
             BindingMode.TwoWay);
         public string Unit
         {
@@ -67,7 +67,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.AnimationSpeed),
             typeof(uint),
             typeof(uint),
-            default(uint) == default(uint) ? (uint)500 : (object)default(uint),
+            500u,
             defaultBindingMode: BindingMode.TwoWay);
 
         public uint AnimationSpeed
@@ -85,7 +85,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.OutlineColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.White : (object)default(Color),
+            Color.White,
             defaultBindingMode: BindingMode.TwoWay);
         public Color OutlineColor
         {
@@ -101,7 +101,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.HighValueColor),
             typeof(Color),
             typeof(Color), 
-            default(Color) == default(Color) ? Color.Red : (object)default(Color),
+            Color.Red,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color HighValueColor
@@ -118,7 +118,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.NormalValueColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Gray : (object)default(Color),
+            Color.Gray,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color NormalValueColor
@@ -135,7 +135,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.LowValueColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Red : (object)default(Color),
+            Color.Red,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color LowValueColor
@@ -151,7 +151,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Green : (object)default(Color),
+            Color.Green,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color RangeColor
@@ -168,7 +168,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.Value),
             typeof(double),
             typeof(GaugeView),
-            default(double) == default(double) ? 0.0 : (object)default(double),
+            0.0,
             defaultBindingMode: BindingMode.TwoWay,
             propertyChanged: (bindable, oldValue, newValue) => ((GaugeView)bindable).StartAnimation());
 
@@ -188,7 +188,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.MaxValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)360 : (object)default(float),
+            360f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float MaxValue
@@ -205,7 +205,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMinValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMinValue
@@ -222,7 +222,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMaxValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMaxValue
@@ -239,7 +239,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMinVisualizationValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMinVisualizationValue
@@ -256,7 +256,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMaxVisualizationValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMaxVisualizationValue
