@@ -71,7 +71,7 @@ namespace MyDoseCoach.UI.Controls
             int width = info.Width;
             // Maps a 100-unit drawing space onto the pixel width. A 300-pixel-wide view gives
             // scale 3, so x=50 lands at pixel 150.
-            CanvasScale = width / (float)100;
+            CanvasScale = width / 100f;
             Canvas.Scale(CanvasScale);
 
             // The path is left open, so the stroke covers only the two slanted sides while the

@@ -19,7 +19,7 @@ namespace MyDoseCoach.UI.Controls {
 
             var width = info.Width;
             // Drawing uses a 100 unit wide coordinate space; a 300 px surface gives scale 3.
-            CanvasScale = (float)width / (float)100;
+            CanvasScale = width / 100f;
 
             Canvas.Scale(CanvasScale);
 

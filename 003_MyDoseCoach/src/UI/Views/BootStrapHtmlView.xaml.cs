@@ -20,7 +20,7 @@ namespace MyDoseCoach.UI.Views
         public bool ShowMoreInfoVisibility
         {
             get => (bool)GetValue(ShowMoreInfoVisibilityProperty);
-            set => SetValue(ShowMoreInfoVisibilityProperty, (bool)value);
+            set => SetValue(ShowMoreInfoVisibilityProperty, value);
         }
 
         public static readonly BindableProperty ShowContinueProperty = BindableProperty.Create
@@ -34,7 +34,7 @@ namespace MyDoseCoach.UI.Views
         public bool ShowContinue
         {
             get => (bool)GetValue(ShowContinueProperty);
-            set => SetValue(ShowContinueProperty, (bool)value);
+            set => SetValue(ShowContinueProperty, value);
         }
 
         public BootStrapHtmlView()

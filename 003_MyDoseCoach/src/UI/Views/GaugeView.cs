@@ -348,7 +348,7 @@ namespace MyDoseCoach.UI.Views
             // All drawing uses a fixed 310-unit square, mapped onto the real width. A 620 px wide
             // view gives scale 2. Only the width is used, so a non-square view is sized by its
             // width.
-            scale = (float)(width) / drawSize;
+            scale = width / drawSize;
 
             canvas.Scale(scale);
 
@@ -473,7 +473,7 @@ namespace MyDoseCoach.UI.Views
             //unit
             var unitValue = Unit == "mg/dL" ? Strings.MG_PER_DL : Strings.MMOL_PER_L;
             var maxValueWidth = paint.MeasureText(unitValue);
-            var maxWidth = (float) Math.Max(mminCharWidth, maxValueWidth) / 2;
+            var maxWidth = Math.Max(mminCharWidth, maxValueWidth) / 2;
 
             // This is the base radius for labels, just outside the value stroke plus one
             // range-stroke width. With the defaults: 100 + 7 + 22/2 = 118.
