@@ -405,7 +405,7 @@ namespace MyDoseCoach.UI.Views
                     var rj = -r - (StrokeWidth / 2f + 3.0f);
                     var rm = r + (StrokeWidth / 2f + 3.0f);
 
-                    using (var rangePath = new SKPaint {
+                    using (var rangePaint = new SKPaint {
                         Style = SKPaintStyle.Stroke,
                         StrokeWidth = RangeStrokeWidth,
                         Color = RangeColor.ToSKColor(),
@@ -416,7 +416,7 @@ namespace MyDoseCoach.UI.Views
                         // range arc.
                         path.Reset();
                         path.AddArc(new SKRect(rj, rj, rm, rm), rangeStartAngle, rangeValue);
-                        canvas.DrawPath(path, rangePath);
+                        canvas.DrawPath(path, rangePaint);
 
                         // The labels are placed at the range ends but show the visualization
                         // values. This lets the displayed numbers differ from the values used to
@@ -467,13 +467,13 @@ namespace MyDoseCoach.UI.Views
             };
 
             //char measurement
-            var minChar = value.ToString(Unit == "mmol/L" ? "0.0" : "").ToStringCulture();
-            var mminCharWidth = paint.MeasureText(minChar);
+            var valueText = value.ToString(Unit == "mmol/L" ? "0.0" : "").ToStringCulture();
+            var valueTextWidth = paint.MeasureText(valueText);
 
             //unit
             var unitValue = Unit == "mg/dL" ? Strings.MG_PER_DL : Strings.MMOL_PER_L;
-            var maxValueWidth = paint.MeasureText(unitValue);
-            var maxWidth = Math.Max(mminCharWidth, maxValueWidth) / 2;
+            var unitWidth = paint.MeasureText(unitValue);
+            var maxWidth = Math.Max(valueTextWidth, unitWidth) / 2;
 
             // This is the base radius for labels, just outside the value stroke plus one
             // range-stroke width. With the defaults: 100 + 7 + 22/2 = 118.
@@ -496,9 +496,9 @@ namespace MyDoseCoach.UI.Views
             var x = (float)(r * Math.Cos(angle * Math.PI / 180));
             var y = (float)(r * Math.Sin(angle * Math.PI / 180));
 
-            canvas.DrawText(minChar, x, y, paint);
+            canvas.DrawText(valueText, x, y, paint);
 
-            using var paint2 = new SKPaint
+            using var unitPaint = new SKPaint
             {
                 TextSize = 32f / scale,
                 IsAntialias = true,
@@ -511,16 +511,16 @@ namespace MyDoseCoach.UI.Views
 
             // Shaping with HarfBuzz lays out the localized unit string with its typeface. Without
             // a typeface there is nothing to shape with, so plain DrawText is used.
-            if (paint2.Typeface != null)
+            if (unitPaint.Typeface != null)
             {
-                using var shaper = new SKShaper(paint2.Typeface);
+                using var shaper = new SKShaper(unitPaint.Typeface);
                 // The unit line sits one value-text height below the number, so both lines share
                 // the same x.
-                canvas.DrawShapedText(shaper, unitValue, x, y + valueTextSize, paint2);
+                canvas.DrawShapedText(shaper, unitValue, x, y + valueTextSize, unitPaint);
             }
             else
             {
-                canvas.DrawText(unitValue, x, y + valueTextSize, paint2);
+                canvas.DrawText(unitValue, x, y + valueTextSize, unitPaint);
             }
         }
     }
