@@ -123,10 +123,9 @@ namespace MyDoseCoach.UI.Controls
         /// </summary>
         public WebView LoadHtmlString(string message,Color foreColor=default)
         {
-            var body = message;
             var foreColorString = "#" + foreColor.ToHex().Substring(3);
 
-            var sb = new StringBuilder(header).Replace("#forecolor#", foreColorString).Replace("#body#", body);
+            var sb = new StringBuilder(header).Replace("#forecolor#", foreColorString).Replace("#body#", message);
             var htmlString = sb.ToString();
             Source = new HtmlWebViewSource
             {

@@ -55,9 +55,7 @@ namespace MyDoseCoach.UI.Views
             // shows as a translucent panel over the black background.
             var background = @"<p style='opacity:0.6;background-color:#FFFFFF;padding:10px;'>";
 
-            var urlPathMergedHtml = $"{background}{message}</p>";
-            
-            webView.LoadHtmlString(urlPathMergedHtml, Color.Black);
+            webView.LoadHtmlString($"{background}{message}</p>", Color.Black);
         }
 
         void webView_Navigating(object sender, WebNavigatingEventArgs e)
