@@ -44,7 +44,7 @@ namespace MyDoseCoach.UI.Views
             // On iOS the grid is padded by the bottom safe-area inset, so the bottom row stays
             // clear of it.
             if(Device.RuntimePlatform == Device.iOS)
-                griContent.Padding = new Thickness(0, 0, 0, PlatformAPI.PlatformAPI.GetSafeArea().Bottom);
+                gridContent.Padding = new Thickness(0, 0, 0, PlatformAPI.PlatformAPI.GetSafeArea().Bottom);
 
             App.Analytics.LogScreenView("Bootstrap HTML");
         }

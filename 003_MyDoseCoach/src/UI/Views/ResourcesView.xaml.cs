@@ -152,10 +152,10 @@ namespace MyDoseCoach.UI.Views
             else
             {
                 PatientEntry patient = App.MDCDatabase.Patient();
-                bool peakActive = await App.DisplayAlert(Strings.scientific_consent_title, Strings.scientific_consent_text, Strings.scientific_consent_agree_button, Strings.scientific_consent_disagree_button);
+                bool agreed = await App.DisplayAlert(Strings.scientific_consent_title, Strings.scientific_consent_text, Strings.scientific_consent_agree_button, Strings.scientific_consent_disagree_button);
                 // The stored choice is refreshed only after the server call completes. This keeps
                 // the switch from showing the new answer early.
-                await App.BootStrapCoord.SetScientificResearch(patient.ExternalId, peakActive);
+                await App.BootStrapCoord.SetScientificResearch(patient.ExternalId, agreed);
                 RefreshData();
             }
         }
@@ -221,8 +221,8 @@ namespace MyDoseCoach.UI.Views
                 {
                     // Password change and logout come as a pair and appear only when
                     // authentication is active.
-                    ResourceCell changePassordCell = new ResourceCell(Strings.LOGIN_RESET_PASSWORD_TITLE, ChangePassword);
-                    personalInfo.Add(changePassordCell);
+                    ResourceCell changePasswordCell = new ResourceCell(Strings.LOGIN_RESET_PASSWORD_TITLE, ChangePassword);
+                    personalInfo.Add(changePasswordCell);
                     ResourceCell logoutCell = new ResourceCell(Strings.LOGIN_LogOut, LogOut);
                     personalInfo.Add(logoutCell);
                 }
