@@ -11,7 +11,7 @@ namespace MyDoseCoach.UI.Pages
 {
     /// <summary>
     /// Shows a dose suggestion that is not confirmed yet, with the care plan's dose plan (one
-    /// DosePlaneViewCell row per adjustment interval, the suggestion's interval marked). Confirm
+    /// DosePlanViewCell row per adjustment interval, the suggestion's interval marked). Confirm
     /// opens the insulin page from the suggestion, where saving the dose confirms it.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -69,9 +69,9 @@ namespace MyDoseCoach.UI.Pages
             if (cp != null)
             {
                 // Highest blood glucose range on top; each row's value is the low end of its range.
-                lvDosePlane.ItemsSource = App.MDCDatabase.GetAdjustmentIntervals(cp.Id)
+                lvDosePlan.ItemsSource = App.MDCDatabase.GetAdjustmentIntervals(cp.Id)
                     .OrderByDescending(x => x.MinValue)
-                    .Select(x => new DosePlaneItem(x, cp.BgUOM, x.Id == ds.FKAdjustmentInterval))
+                    .Select(x => new DosePlanItem(x, cp.BgUOM, x.Id == ds.FKAdjustmentInterval))
                     .ToList();
             }
         }
@@ -89,11 +89,11 @@ namespace MyDoseCoach.UI.Pages
     }
 
     /// <summary>
-    /// One row of the dose plan as DosePlaneViewCell binds it.
+    /// One row of the dose plan as DosePlanViewCell binds it.
     /// </summary>
-    public class DosePlaneItem
+    public class DosePlanItem
     {
-        public DosePlaneItem(AdjustmentIntervalEntry interval, string bgUom, bool youAreHere)
+        public DosePlanItem(AdjustmentIntervalEntry interval, string bgUom, bool youAreHere)
         {
             // Values are held in mg/dL and shown in the plan's unit.
             MinValue = bgUom == "mmol/L"

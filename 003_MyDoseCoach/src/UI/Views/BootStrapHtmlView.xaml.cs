@@ -20,7 +20,7 @@ namespace MyDoseCoach.UI.Views
         public bool ShowMoreInfoVisibility
         {
             get => (bool)GetValue(ShowMoreInfoVisibilityProperty);
-            set => SetValue(ShowMoreInfoVisibilityProperty, (bool)value);
+            set => SetValue(ShowMoreInfoVisibilityProperty, value);
         }
 
         public static readonly BindableProperty ShowContinueProperty = BindableProperty.Create
@@ -34,7 +34,7 @@ namespace MyDoseCoach.UI.Views
         public bool ShowContinue
         {
             get => (bool)GetValue(ShowContinueProperty);
-            set => SetValue(ShowContinueProperty, (bool)value);
+            set => SetValue(ShowContinueProperty, value);
         }
 
         public BootStrapHtmlView()
@@ -44,7 +44,7 @@ namespace MyDoseCoach.UI.Views
             // On iOS the grid is padded by the bottom safe-area inset, so the bottom row stays
             // clear of it.
             if(Device.RuntimePlatform == Device.iOS)
-                griContent.Padding = new Thickness(0, 0, 0, PlatformAPI.PlatformAPI.GetSafeArea().Bottom);
+                gridContent.Padding = new Thickness(0, 0, 0, PlatformAPI.PlatformAPI.GetSafeArea().Bottom);
 
             App.Analytics.LogScreenView("Bootstrap HTML");
         }
@@ -55,9 +55,7 @@ namespace MyDoseCoach.UI.Views
             // shows as a translucent panel over the black background.
             var background = @"<p style='opacity:0.6;background-color:#FFFFFF;padding:10px;'>";
 
-            var urlPathMergedHtml = $"{background}{message}</p>";
-            
-            webView.LoadHtmlString(urlPathMergedHtml, Color.Black);
+            webView.LoadHtmlString($"{background}{message}</p>", Color.Black);
         }
 
         void webView_Navigating(object sender, WebNavigatingEventArgs e)

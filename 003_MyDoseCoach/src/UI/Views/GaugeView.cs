@@ -51,7 +51,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.Unit),
             typeof(string),
             typeof(string),
-            default(string) == default(string) ? "mg/dL" : (object)default(string),
+            "mg/dL",
             BindingMode.TwoWay);
         public string Unit
         {
@@ -67,7 +67,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.AnimationSpeed),
             typeof(uint),
             typeof(uint),
-            default(uint) == default(uint) ? (uint)500 : (object)default(uint),
+            500u,
             defaultBindingMode: BindingMode.TwoWay);
 
         public uint AnimationSpeed
@@ -85,7 +85,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.OutlineColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.White : (object)default(Color),
+            Color.White,
             defaultBindingMode: BindingMode.TwoWay);
         public Color OutlineColor
         {
@@ -101,7 +101,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.HighValueColor),
             typeof(Color),
             typeof(Color), 
-            default(Color) == default(Color) ? Color.Red : (object)default(Color),
+            Color.Red,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color HighValueColor
@@ -118,7 +118,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.NormalValueColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Gray : (object)default(Color),
+            Color.Gray,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color NormalValueColor
@@ -135,7 +135,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.LowValueColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Red : (object)default(Color),
+            Color.Red,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color LowValueColor
@@ -151,7 +151,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeColor),
             typeof(Color),
             typeof(Color),
-            default(Color) == default(Color) ? Color.Green : (object)default(Color),
+            Color.Green,
             defaultBindingMode: BindingMode.TwoWay);
 
         public Color RangeColor
@@ -168,7 +168,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.Value),
             typeof(double),
             typeof(GaugeView),
-            default(double) == default(double) ? 0.0 : (object)default(double),
+            0.0,
             defaultBindingMode: BindingMode.TwoWay,
             propertyChanged: (bindable, oldValue, newValue) => ((GaugeView)bindable).StartAnimation());
 
@@ -188,7 +188,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.MaxValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)360 : (object)default(float),
+            360f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float MaxValue
@@ -205,7 +205,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMinValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMinValue
@@ -222,7 +222,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMaxValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMaxValue
@@ -239,7 +239,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMinVisualizationValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMinVisualizationValue
@@ -256,7 +256,7 @@ namespace MyDoseCoach.UI.Views
             nameof(GaugeView.RangeMaxVisualizationValue),
             typeof(float),
             typeof(GaugeView),
-            default(float) == default(float) ? (float)0 : (object)default(float),
+            0f,
             defaultBindingMode: BindingMode.TwoWay);
 
         public float RangeMaxVisualizationValue
@@ -348,7 +348,7 @@ namespace MyDoseCoach.UI.Views
             // All drawing uses a fixed 310-unit square, mapped onto the real width. A 620 px wide
             // view gives scale 2. Only the width is used, so a non-square view is sized by its
             // width.
-            scale = (float)(width) / drawSize;
+            scale = width / drawSize;
 
             canvas.Scale(scale);
 
@@ -405,7 +405,7 @@ namespace MyDoseCoach.UI.Views
                     var rj = -r - (StrokeWidth / 2f + 3.0f);
                     var rm = r + (StrokeWidth / 2f + 3.0f);
 
-                    using (var rangePath = new SKPaint {
+                    using (var rangePaint = new SKPaint {
                         Style = SKPaintStyle.Stroke,
                         StrokeWidth = RangeStrokeWidth,
                         Color = RangeColor.ToSKColor(),
@@ -416,7 +416,7 @@ namespace MyDoseCoach.UI.Views
                         // range arc.
                         path.Reset();
                         path.AddArc(new SKRect(rj, rj, rm, rm), rangeStartAngle, rangeValue);
-                        canvas.DrawPath(path, rangePath);
+                        canvas.DrawPath(path, rangePaint);
 
                         // The labels are placed at the range ends but show the visualization
                         // values. This lets the displayed numbers differ from the values used to
@@ -467,13 +467,13 @@ namespace MyDoseCoach.UI.Views
             };
 
             //char measurement
-            var minChar = value.ToString(Unit == "mmol/L" ? "0.0" : "").ToStringCulture();
-            var mminCharWidth = paint.MeasureText(minChar);
+            var valueText = value.ToString(Unit == "mmol/L" ? "0.0" : "").ToStringCulture();
+            var valueTextWidth = paint.MeasureText(valueText);
 
             //unit
             var unitValue = Unit == "mg/dL" ? Strings.MG_PER_DL : Strings.MMOL_PER_L;
-            var maxValueWidth = paint.MeasureText(unitValue);
-            var maxWidth = (float) Math.Max(mminCharWidth, maxValueWidth) / 2;
+            var unitWidth = paint.MeasureText(unitValue);
+            var maxWidth = Math.Max(valueTextWidth, unitWidth) / 2;
 
             // This is the base radius for labels, just outside the value stroke plus one
             // range-stroke width. With the defaults: 100 + 7 + 22/2 = 118.
@@ -496,9 +496,9 @@ namespace MyDoseCoach.UI.Views
             var x = (float)(r * Math.Cos(angle * Math.PI / 180));
             var y = (float)(r * Math.Sin(angle * Math.PI / 180));
 
-            canvas.DrawText(minChar, x, y, paint);
+            canvas.DrawText(valueText, x, y, paint);
 
-            using var paint2 = new SKPaint
+            using var unitPaint = new SKPaint
             {
                 TextSize = 32f / scale,
                 IsAntialias = true,
@@ -511,16 +511,16 @@ namespace MyDoseCoach.UI.Views
 
             // Shaping with HarfBuzz lays out the localized unit string with its typeface. Without
             // a typeface there is nothing to shape with, so plain DrawText is used.
-            if (paint2.Typeface != null)
+            if (unitPaint.Typeface != null)
             {
-                using var shaper = new SKShaper(paint2.Typeface);
+                using var shaper = new SKShaper(unitPaint.Typeface);
                 // The unit line sits one value-text height below the number, so both lines share
                 // the same x.
-                canvas.DrawShapedText(shaper, unitValue, x, y + valueTextSize, paint2);
+                canvas.DrawShapedText(shaper, unitValue, x, y + valueTextSize, unitPaint);
             }
             else
             {
-                canvas.DrawText(unitValue, x, y + valueTextSize, paint2);
+                canvas.DrawText(unitValue, x, y + valueTextSize, unitPaint);
             }
         }
     }
