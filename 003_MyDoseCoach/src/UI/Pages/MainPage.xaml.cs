@@ -5,7 +5,6 @@ using MyDoseCoach.Managers;
 using MyDoseCoach.Models;
 using MyDoseCoach.TitrationEngine;
 using MyDoseCoach.UI.Controls;
-using MyDoseCoach.UI.Pages.View_Models;
 using MyDoseCoach.UI.Pages.ViewModels;
 using MyDoseCoach.UI.Views;
 using Xamarin.Forms;

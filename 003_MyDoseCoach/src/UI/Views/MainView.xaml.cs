@@ -1,7 +1,7 @@
 using System;
 using MyDoseCoach.Resources.Localization;
 using Xamarin.Forms.Xaml;
-using MyDoseCoach.UI.Pages.View_Models;
+using MyDoseCoach.UI.Pages.ViewModels;
 
 namespace MyDoseCoach.UI.Views
 {

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Managers;
 
-namespace MyDoseCoach.UI.Pages.View_Models {
+namespace MyDoseCoach.UI.Pages.ViewModels {
     /// <summary>
     /// View model for the home screen. Every property raises PropertyChanged only when its value
     /// actually changes. The field cp stays null until LoadDBInfo runs. The edit handlers and the
