@@ -16,7 +16,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
 {
     public class BootStrapVM : INotifyPropertyChanged
     {
-        bool _showMOreInfo = true;
+        bool _showMoreInfo = true;
 
         public bool IsSetPasscode { get; private set; }
 
@@ -36,12 +36,12 @@ namespace MyDoseCoach.UI.Pages.ViewModels
         /// </summary>
         public bool ShowMoreInfo
         {
-            get => _showMOreInfo;
+            get => _showMoreInfo;
             set
             {
-                if (_showMOreInfo != value)
+                if (_showMoreInfo != value)
                 {
-                    _showMOreInfo = value;
+                    _showMoreInfo = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowMoreInfo)));
                 }
             }
