@@ -19,7 +19,7 @@ namespace MyDoseCoach.UI.Pages
         public const string HtmlCommand_DISAGREE_SCIENTIFIC = "DISAGREE_SCIENTIFIC";
         public const string HtmlCommand_AGREE_SCIENTIFIC_CHANGED = "AGREE_SCIENTIFIC_CHANGED";
         public const string HtmlCommand_DISAGREE_SCIENTIFIC_CHANGED = "DISAGREE_SCIENTIFIC_CHANGED";
-        public const string HtmlCommand_REVOKE_PPRIVACY_CONSENT = "RevokePrivacyConsent";
+        public const string HtmlCommand_REVOKE_PRIVACY_CONSENT = "RevokePrivacyConsent";
         public const string HtmlCommand_EMAIL = "mailto:";
         public const string HtmlCommand_PHONE = "tel:";
 
@@ -109,7 +109,7 @@ namespace MyDoseCoach.UI.Pages
                             await App.BootStrapCoord.SetScientificResearch(patEntry.ExternalId, false);
                             await this.Close();
                             break;
-                        case HtmlCommand_REVOKE_PPRIVACY_CONSENT:
+                        case HtmlCommand_REVOKE_PRIVACY_CONSENT:
                             // Clearing the database cannot be undone, so it runs only after
                             // explicit confirmation, and the app status is refreshed afterwards.
                             if (await App.DisplayAlert(Strings.RevokePrivacyConsent_Confirm_Title,

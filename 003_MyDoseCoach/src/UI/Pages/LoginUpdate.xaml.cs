@@ -26,14 +26,14 @@ namespace MyDoseCoach.UI.Pages
         private async void btnSubmit_Clicked(object sender, EventArgs e)
         {
             string oldPswd = OldPassword.Text;
-            string newPwsd = NewPassword.Text;
+            string newPswd = NewPassword.Text;
             string confirmPswd = ConfirmPassword.Text;
 
             switch (CurrentType)
             {
-                case LoginUpdateType.RESET: await ResetPassword(oldPswd, newPwsd, confirmPswd); break;
-                case LoginUpdateType.UPDATE: await ResetPassword(oldPswd, newPwsd, confirmPswd); break;
-                case LoginUpdateType.SET: await SetPassword(newPwsd, confirmPswd, true); break;
+                case LoginUpdateType.RESET: await ResetPassword(oldPswd, newPswd, confirmPswd); break;
+                case LoginUpdateType.UPDATE: await ResetPassword(oldPswd, newPswd, confirmPswd); break;
+                case LoginUpdateType.SET: await SetPassword(newPswd, confirmPswd, true); break;
             }
         }
 

@@ -64,7 +64,7 @@ namespace MyDoseCoach.UI.Pages
 			}, LazyThreadSafetyMode.PublicationOnly);
 
 			// There are four steps, so the stepper shows 4 + 1 = 5 positions.
-			steper.StepsNumber = Enum.GetValues(typeof(Steps)).Length + 1;
+			stepper.StepsNumber = Enum.GetValues(typeof(Steps)).Length + 1;
 
 			WizardMode = mode;
 
