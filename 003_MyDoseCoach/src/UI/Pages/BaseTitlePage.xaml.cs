@@ -22,8 +22,8 @@ namespace MyDoseCoach.UI.Pages
             set { SetValue(TitleBackgroundColorProperty, value); }
         }
 
-        LeftButtonStyle _lbs;
-        RightButtonStyle _lbsr;
+        LeftButtonStyle _leftButtonStyle;
+        RightButtonStyle _rightButtonStyle;
 
         public BaseTitlePage()
         {
@@ -59,11 +59,11 @@ namespace MyDoseCoach.UI.Pages
         {
             get
             {
-                return _lbs;
+                return _leftButtonStyle;
             }
             set
             {
-                _lbs = value;
+                _leftButtonStyle = value;
                 // None, or any style not listed here, leaves the button with null text.
                 leftButton.Text = value switch
                 {
@@ -82,11 +82,11 @@ namespace MyDoseCoach.UI.Pages
         {
             get
             {
-                return _lbsr;
+                return _rightButtonStyle;
             }
             set
             {
-                _lbsr = value;
+                _rightButtonStyle = value;
 
                 rightButton.Text = value switch
                 {
