@@ -4,7 +4,7 @@ namespace MyDoseCoach.UI
     using Xamarin.Forms.PlatformConfiguration;
     using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
     using Xamarin.Forms.Xaml;
-    using Nio = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
+    using iOSPage = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BaseDialogPage
@@ -39,7 +39,7 @@ namespace MyDoseCoach.UI
             this.InitializeComponent();
             // OverFullScreen keeps the presenting page rendered underneath, so the translucent
             // busy overlay lets it show through. Only iOS reads this setting.
-            Nio.SetModalPresentationStyle(this.On<iOS>(), UIModalPresentationStyle.OverFullScreen);
+            iOSPage.SetModalPresentationStyle(this.On<iOS>(), UIModalPresentationStyle.OverFullScreen);
         }
     }
 }
