@@ -18,7 +18,7 @@ namespace MyDoseCoach.UI.Pages
 
         private void SetupCell()
         {
-            var grid = new StackLayout
+            var stack = new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
 
@@ -42,11 +42,11 @@ namespace MyDoseCoach.UI.Pages
             lblType.SetBinding(Label.TextProperty, new Binding("Type"));
             lblValue.SetBinding(Label.TextProperty, new Binding("Value"));
 
-            grid.Children.Add(lblDate);
-            grid.Children.Add(lblType);
-            grid.Children.Add(lblValue);
+            stack.Children.Add(lblDate);
+            stack.Children.Add(lblType);
+            stack.Children.Add(lblValue);
 
-            View = grid;
+            View = stack;
         }
     }
 

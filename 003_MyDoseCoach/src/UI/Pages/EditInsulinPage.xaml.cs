@@ -240,9 +240,9 @@ namespace MyDoseCoach.UI.Pages
             string title = MyDoseCoach.Resources.Localization.Strings.insulin_intake_dose_saved_title_norebase;
             string body = string.Format(MyDoseCoach.Resources.Localization.Strings.insulin_intake_dose_saved_body_norebase_long, value);
 
-            bool doSomething = await App.DisplayAlert(title, body, MyDoseCoach.Resources.Localization.Strings.OK, MyDoseCoach.Resources.Localization.Strings.CANCEL);
+            bool confirmed = await App.DisplayAlert(title, body, MyDoseCoach.Resources.Localization.Strings.OK, MyDoseCoach.Resources.Localization.Strings.CANCEL);
 
-            if (doSomething)
+            if (confirmed)
             {
                 // The entry is saved only if the user confirms. Cancel leaves the page open.
                 await SaveInsulinEntry(value, suggestion, doseSafety);

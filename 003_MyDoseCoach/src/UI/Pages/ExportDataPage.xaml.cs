@@ -64,9 +64,9 @@ namespace MyDoseCoach.UI.Pages
                         // The enum is sent as its integer value, so Interoperability goes out as 0
                         // and Human as 1. Reordering or inserting members changes what the server
                         // receives.
-                        var network = await App.NetworkManager.GetHistoryData(patient.ExternalId, EmailEntry.Text, (int)Type);
+                        var response = await App.NetworkManager.GetHistoryData(patient.ExternalId, EmailEntry.Text, (int)Type);
 
-                        if (network.Success)
+                        if (response.Success)
                         {
                             await App.DisplayAlert(Strings.export_data_resources, Strings.export_data_success, Strings.OK);
                         }

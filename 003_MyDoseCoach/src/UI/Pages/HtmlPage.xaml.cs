@@ -164,11 +164,11 @@ namespace MyDoseCoach.UI.Pages
         public static void Show(string htmlResources, string title, List<string> parameters = null)
         {
             // Empty tuples are passed for both buttons, so the shown page has no action buttons.
-            HtmlPage s = new HtmlPage(true, htmlResources, ("", ""), ("", ""), parameters)
+            HtmlPage page = new HtmlPage(true, htmlResources, ("", ""), ("", ""), parameters)
             {
                 Title = title
             };
-            s.Show(false);
+            page.Show(false);
         }
 
         /// <summary>

@@ -101,10 +101,10 @@ namespace MyDoseCoach.UI.Pages
         {
             // Runs from the constructor without being awaited, so the button's visibility is
             // settled only after the page is already built.
-            var ab = await CrossFingerprint.Current.GetAvailabilityAsync(false);
+            var availability = await CrossFingerprint.Current.GetAvailabilityAsync(false);
             // The button is hidden unless biometrics are available and enrolled; the icon below is
             // still set, so an unknown type leaves the button without an image.
-            Biometric_Button.IsVisible = (ab == FingerprintAvailability.Available);
+            Biometric_Button.IsVisible = (availability == FingerprintAvailability.Available);
             var type = await CrossFingerprint.Current.GetAuthenticationTypeAsync();
             switch (type)
             {

@@ -16,14 +16,14 @@ namespace MyDoseCoach.UI.Pages
             {
                 foreach (var key in dictionary.Keys)
                 {
-                    object obj = dictionary[key];
-                    if (obj.GetType() == typeof(Color))
+                    object resource = dictionary[key];
+                    if (resource.GetType() == typeof(Color))
                     {
-                        Frame testLabel = new Frame { HeightRequest = 20, CornerRadius = 0, BackgroundColor = (Color)obj };
+                        Frame swatch = new Frame { HeightRequest = 20, CornerRadius = 0, BackgroundColor = (Color)resource };
 
                         // The white label background keeps the key readable on dark swatches.
-                        testLabel.Content = new Label { Text = key, BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Center, HorizontalOptions= LayoutOptions.Center };
-                        st.Children.Add(testLabel);
+                        swatch.Content = new Label { Text = key, BackgroundColor = Color.White, VerticalOptions = LayoutOptions.Center, HorizontalOptions= LayoutOptions.Center };
+                        st.Children.Add(swatch);
                     }
                 }
             }
