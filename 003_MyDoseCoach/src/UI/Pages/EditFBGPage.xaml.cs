@@ -140,7 +140,7 @@ namespace MyDoseCoach.UI.Pages {
             if(vGauge.Value == value) {
                 return;
             }
-            vGauge.Value = (double)value;
+            vGauge.Value = value;
         }
 
         async void OnSaveClicked(object sender, EventArgs e)

@@ -213,7 +213,7 @@ namespace MyDoseCoach.UI.Pages
                     App.Analytics.LogEventCategory("Alert", "Unsafe Dose");
                     ShowPromptForUnsafeDose(dose, doseSuggestion, (int)doseSafety);
                 }
-                else if ((int)doseSafety == (int)TitrationManager.TitrationDoseSafety.DOSE_SAFE)
+                else if (doseSafety == TitrationManager.TitrationDoseSafety.DOSE_SAFE)
                 {
                     ShowPromptNewBaseLineDose(dose, doseSuggestion, (int)doseSafety);
                 }

@@ -61,7 +61,7 @@ namespace MyDoseCoach.UI.Pages
             var fbgStop = BgUomConversions.ConvertValue((cp.HypoBGThreshold - 1).ToString(), convType).GetValueOrDefault();
 
             FbgStart = 0;
-            FbgStop = (double) fbgStop;
+            FbgStop = fbgStop;
 
             InitializeComponent();
             timePicker.Initialize(App.Now,
