@@ -65,8 +65,7 @@ namespace MyDoseCoach.UI.Pages
             // anything else can fail.
             Preferences.Set("showSetPassword", careplanEntity.AuthenticationActive);
             
-            var p = result.PatientInfo;
-            var patientEntity = p.MapFromJsonToEntry();
+            var patientEntity = result.PatientInfo.MapFromJsonToEntry();
 
             // Analytics is initialised from the care plan before the first event is logged, so
             // that event follows the plan's collection setting.
@@ -113,10 +112,8 @@ namespace MyDoseCoach.UI.Pages
 
         private void SetHostAndTokenForSubmission()
         {
-            var host = App.MDCDatabase.GetSetting(DbSettings.Host, "");
-            var token = App.MDCDatabase.GetSetting(DbSettings.Token, "");
-            _careplanToken = token;
-            _host = host;
+            _host = App.MDCDatabase.GetSetting(DbSettings.Host, "");
+            _careplanToken = App.MDCDatabase.GetSetting(DbSettings.Token, "");
         }
     }
 }

@@ -120,8 +120,7 @@ namespace MyDoseCoach.UI.Pages
 
 		void SetPages()
         {
-            WizardViewModel model = new WizardViewModel();
-			Instructions.Value.BindingContext = model;
+			Instructions.Value.BindingContext = new WizardViewModel();
             SetSubPage(SubPages.Home);
 		}
 

@@ -14,9 +14,7 @@ namespace MyDoseCoach.UI.Pages
             InitializeComponent();
             // The item set is fixed when the page is built, so registering a patient later does
             // not change it.
-            var myView = new ResourcesView((App.MDCDatabase.Patient()==null)? ShowResourcesItemTypeEnum.UNACTIVATED: ShowResourcesItemTypeEnum.INFORMATION);
-
-            this.BasePageContent = myView;
+            this.BasePageContent = new ResourcesView((App.MDCDatabase.Patient()==null)? ShowResourcesItemTypeEnum.UNACTIVATED: ShowResourcesItemTypeEnum.INFORMATION);
         }
     }
 }

@@ -172,8 +172,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
             CarePlanEntity hcp = App.MDCDatabase.GetLastCarePlan();
             // This token has no @ prefix, so any occurrence of "AppName" in the text is replaced.
             if (Message.Contains("AppName")) {
-                string text = "MY DOSE COACH";
-                Message = Message.Replace("AppName", text);
+                Message = Message.Replace("AppName", "MY DOSE COACH");
             }
             if (Message.Contains("@DevicePlatform")) {
                 Message = Message.Replace("@DevicePlatform", Device.RuntimePlatform);
