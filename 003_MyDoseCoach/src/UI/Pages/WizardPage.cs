@@ -236,7 +236,7 @@ namespace MyDoseCoach.UI.Pages
 			var te = new TitrationEntry
 			{
 				FKCarePlan = id,
-				DataType = 3,
+				DataType = (int)Utils.Enums.TitrationEntryDataTypeEnum.CARE_PLAN_ACTIVATION,
 				DateRecorded = date,
 				DateSpecifiedByUser = date,
 				DateSpecifiedByUserTimezone = TimeUtils.GetTimeZoneForServer(date)

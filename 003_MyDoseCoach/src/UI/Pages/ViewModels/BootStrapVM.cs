@@ -130,7 +130,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
                 case MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED:
                     // With no inactive care plan the null reason is not 9, so the generic
                     // deactivation text is used.
-                    Message = App.MDCDatabase.GetCarePlan(CarePlanStatus.inactive)?.DeactivationReason == 9
+                    Message = App.MDCDatabase.GetCarePlan(CarePlanStatus.inactive)?.DeactivationReason == (int)Utils.Enums.CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ENTERED_UNSAFE_DOSE
                         ? Resources.Localization.Strings.onboarding_unsafe_lockout_text
                         : Resources.Localization.Strings.onboarding_care_plan_deactivated;
                     break;
