@@ -338,10 +338,10 @@ namespace MyDoseCoach.UI.Pages.ViewModels {
                 }
                 else if (AllowableActionsManager.CanEditFbgEntry(fbg)) {
                     // The edit dialog works on the entry returned by GetLastFBG, not on fbg.
-                    TitrationEntry flastFBG = App.MDCDatabase.GetLastFBG();
-                    string lcarePlanBGUom = CarePlanManager.GetLocalizedBgUom(cp.BgUOM);
+                    TitrationEntry lastFBG = App.MDCDatabase.GetLastFBG();
+                    string carePlanBgUom = CarePlanManager.GetLocalizedBgUom(cp.BgUOM);
                     Interval fbgWindow = AllowableActionsManager.GetFbgReadingAllowedTimeWindow();
-                    ShowFbgEditDialog(flastFBG, fbgWindow, lcarePlanBGUom);
+                    ShowFbgEditDialog(lastFBG, fbgWindow, carePlanBgUom);
                 } else {
                     ShowFBGCannotBeEditedDialog();
                     App.Analytics.LogEventCategory("Alert", "Noneditable FBG", "Window Closed");
@@ -350,11 +350,11 @@ namespace MyDoseCoach.UI.Pages.ViewModels {
         }
 
         public void EditOrAddInsulinDose() {
-            var doseTodayList = App.MDCDatabase.GetTodaysInsulinDoses();
+            var todaysDose = App.MDCDatabase.GetTodaysInsulinDoses();
             TitrationEntry dose = null;
 
             // A non-null result is the only sign that a dose was logged today.
-            bool hasDoseToday = doseTodayList != null;
+            bool hasDoseToday = todaysDose != null;
             
             DateTime atTime = App.Now;
             Interval doseInterval = CarePlanManager.GetDailyDoseTimeInterval(atTime);
