@@ -5,7 +5,6 @@ using MyDoseCoach.Managers;
 using MyDoseCoach.Models;
 using MyDoseCoach.TitrationEngine;
 using MyDoseCoach.UI.Controls;
-using MyDoseCoach.UI.Pages.View_Models;
 using MyDoseCoach.UI.Pages.ViewModels;
 using MyDoseCoach.UI.Views;
 using Xamarin.Forms;
@@ -121,8 +120,7 @@ namespace MyDoseCoach.UI.Pages
 
 		void SetPages()
         {
-            WizardViewModel model = new WizardViewModel();
-			Instructions.Value.BindingContext = model;
+			Instructions.Value.BindingContext = new WizardViewModel();
             SetSubPage(SubPages.Home);
 		}
 

@@ -64,7 +64,7 @@ namespace MyDoseCoach.UI.Pages
 			}, LazyThreadSafetyMode.PublicationOnly);
 
 			// There are four steps, so the stepper shows 4 + 1 = 5 positions.
-			steper.StepsNumber = Enum.GetValues(typeof(Steps)).Length + 1;
+			stepper.StepsNumber = Enum.GetValues(typeof(Steps)).Length + 1;
 
 			WizardMode = mode;
 
@@ -236,7 +236,7 @@ namespace MyDoseCoach.UI.Pages
 			var te = new TitrationEntry
 			{
 				FKCarePlan = id,
-				DataType = 3,
+				DataType = (int)Utils.Enums.TitrationEntryDataTypeEnum.CARE_PLAN_ACTIVATION,
 				DateRecorded = date,
 				DateSpecifiedByUser = date,
 				DateSpecifiedByUserTimezone = TimeUtils.GetTimeZoneForServer(date)

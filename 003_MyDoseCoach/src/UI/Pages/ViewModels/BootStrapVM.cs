@@ -16,7 +16,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
 {
     public class BootStrapVM : INotifyPropertyChanged
     {
-        bool _showMOreInfo = true;
+        bool _showMoreInfo = true;
 
         public bool IsSetPasscode { get; private set; }
 
@@ -36,12 +36,12 @@ namespace MyDoseCoach.UI.Pages.ViewModels
         /// </summary>
         public bool ShowMoreInfo
         {
-            get => _showMOreInfo;
+            get => _showMoreInfo;
             set
             {
-                if (_showMOreInfo != value)
+                if (_showMoreInfo != value)
                 {
-                    _showMOreInfo = value;
+                    _showMoreInfo = value;
                     PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ShowMoreInfo)));
                 }
             }
@@ -130,7 +130,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
                 case MDCAppStatus.STATUS_CHECK_CARE_DEACTIVATED:
                     // With no inactive care plan the null reason is not 9, so the generic
                     // deactivation text is used.
-                    Message = App.MDCDatabase.GetCarePlan(CarePlanStatus.inactive)?.DeactivationReason == 9
+                    Message = App.MDCDatabase.GetCarePlan(CarePlanStatus.inactive)?.DeactivationReason == (int)Utils.Enums.CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ENTERED_UNSAFE_DOSE
                         ? Resources.Localization.Strings.onboarding_unsafe_lockout_text
                         : Resources.Localization.Strings.onboarding_care_plan_deactivated;
                     break;
@@ -172,8 +172,7 @@ namespace MyDoseCoach.UI.Pages.ViewModels
             CarePlanEntity hcp = App.MDCDatabase.GetLastCarePlan();
             // This token has no @ prefix, so any occurrence of "AppName" in the text is replaced.
             if (Message.Contains("AppName")) {
-                string text = "MY DOSE COACH";
-                Message = Message.Replace("AppName", text);
+                Message = Message.Replace("AppName", "MY DOSE COACH");
             }
             if (Message.Contains("@DevicePlatform")) {
                 Message = Message.Replace("@DevicePlatform", Device.RuntimePlatform);

@@ -9,7 +9,7 @@ using Xamarin.Forms;
 using MyDoseCoach.Extensions;
 using MyDoseCoach.Managers;
 
-namespace MyDoseCoach.UI.Pages.View_Models {
+namespace MyDoseCoach.UI.Pages.ViewModels {
     /// <summary>
     /// View model for the home screen. Every property raises PropertyChanged only when its value
     /// actually changes. The field cp stays null until LoadDBInfo runs. The edit handlers and the
@@ -338,10 +338,10 @@ namespace MyDoseCoach.UI.Pages.View_Models {
                 }
                 else if (AllowableActionsManager.CanEditFbgEntry(fbg)) {
                     // The edit dialog works on the entry returned by GetLastFBG, not on fbg.
-                    TitrationEntry flastFBG = App.MDCDatabase.GetLastFBG();
-                    string lcarePlanBGUom = CarePlanManager.GetLocalizedBgUom(cp.BgUOM);
+                    TitrationEntry lastFBG = App.MDCDatabase.GetLastFBG();
+                    string carePlanBgUom = CarePlanManager.GetLocalizedBgUom(cp.BgUOM);
                     Interval fbgWindow = AllowableActionsManager.GetFbgReadingAllowedTimeWindow();
-                    ShowFbgEditDialog(flastFBG, fbgWindow, lcarePlanBGUom);
+                    ShowFbgEditDialog(lastFBG, fbgWindow, carePlanBgUom);
                 } else {
                     ShowFBGCannotBeEditedDialog();
                     App.Analytics.LogEventCategory("Alert", "Noneditable FBG", "Window Closed");
@@ -350,11 +350,11 @@ namespace MyDoseCoach.UI.Pages.View_Models {
         }
 
         public void EditOrAddInsulinDose() {
-            var doseTodayList = App.MDCDatabase.GetTodaysInsulinDoses();
+            var todaysDose = App.MDCDatabase.GetTodaysInsulinDoses();
             TitrationEntry dose = null;
 
             // A non-null result is the only sign that a dose was logged today.
-            bool hasDoseToday = doseTodayList != null;
+            bool hasDoseToday = todaysDose != null;
             
             DateTime atTime = App.Now;
             Interval doseInterval = CarePlanManager.GetDailyDoseTimeInterval(atTime);
