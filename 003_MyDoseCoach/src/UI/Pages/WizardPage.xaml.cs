@@ -19,7 +19,7 @@ namespace MyDoseCoach.UI.Pages
 		public enum Steps 
 		{
 			DosingRoutine,
-			DoseRecommandation,
+			DoseRecommendation,
 			Notification,
 			Summary
 		}
@@ -108,7 +108,7 @@ namespace MyDoseCoach.UI.Pages
 					subPageContent.Content = dosingRoutineView.Value;
 					break;
 
-				case Steps.DoseRecommandation:
+				case Steps.DoseRecommendation:
 					App.Analytics.LogScreenView("Dose Recommendation");
 					Title = MyDoseCoach.Resources.Localization.Strings.toolbar_onboarding_1;
 					LeftButtonStyle = LeftButtonStyle.Back;
