@@ -136,7 +136,7 @@ namespace MyDoseCoach.Models
         /// <summary>
         /// Ids are sent as strings, and the caller passes the plan id instead of FKCarePlan.
         /// </summary>
-        public DoseEntryJson FromDbToDoseAlgorithJson(string cpId)
+        public DoseEntryJson FromDbToDoseAlgorithmJson(string cpId)
         {
             return new DoseEntryJson()
             {

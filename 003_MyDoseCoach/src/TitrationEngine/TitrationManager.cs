@@ -148,7 +148,7 @@ namespace MyDoseCoach.TitrationEngine
             List<DoseEntryJson> retVal = new List<DoseEntryJson>();
             foreach (TitrationEntry entry in doseEntries)
             {
-                retVal.Add(entry.FromDbToDoseAlgorithJson(cpId));
+                retVal.Add(entry.FromDbToDoseAlgorithmJson(cpId));
             }
             return retVal;
         }

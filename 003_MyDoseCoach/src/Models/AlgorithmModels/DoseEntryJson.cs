@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 namespace MyDoseCoach.Models.AlgorithmModels
 {
     /// <summary>
-    /// Wire form of one insulin dose the user took, as TitrationEntry.FromDbToDoseAlgorithJson
+    /// Wire form of one insulin dose the user took, as TitrationEntry.FromDbToDoseAlgorithmJson
     /// fills it.
     /// </summary>
     public partial class DoseEntryJson
