@@ -37,7 +37,7 @@ namespace MyDoseCoach.TitrationEngine
             var careplanString = CarePlanJsonSerialize.ToJson(carePlan);
             var tempDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempDss.ToArray());
             var fbgString = BloodGlucoseEntryJsonArraySerialize.ToJson(tempFbgs.ToArray());
-            var strHolder = BasalEngineReturnHolder.FromJson(
+            var basalEngineHolder = BasalEngineReturnHolder.FromJson(
               App.MDCTitrationManager.CalculateAdherenceDoseSuggestion(
                 fbgString,
                 careplanString,
@@ -47,13 +47,13 @@ namespace MyDoseCoach.TitrationEngine
               );
             // Nothing is saved unless the engine returns 200 and flags the suggestion as new; any
             // other response leaves the database untouched.
-            if (strHolder.ResponseCode == 200 && strHolder.IsNewDoseSuggestion) // rollback and we need to update, else skip
+            if (basalEngineHolder.ResponseCode == 200 && basalEngineHolder.IsNewDoseSuggestion) // rollback and we need to update, else skip
             {
-                var aie = strHolder.AdjInterval;
+                var aie = basalEngineHolder.AdjInterval;
                 AdjustmentIntervalEntry aieDb = null;
                 if (aie != null)
                     aieDb = App.MDCDatabase.GetAdjustmentIntervalForEntry(cp.Id, aie.MinValue);
-                var tempEntryDs = await strHolder.MapToDoseSuggestion(cp, aieDb);
+                var tempEntryDs = await basalEngineHolder.MapToDoseSuggestion(cp, aieDb);
                 await App.MDCDatabase.SaveTitrationEntry(tempEntryDs);
             }
         }
@@ -194,22 +194,22 @@ namespace MyDoseCoach.TitrationEngine
             var tempFbgs = MapTitrationEntryListToFBGJson(fbgTEs, cp.PlanID);
             var tempDoses = MapTitrationEntryListToDoseJson(doseTEs, cp.PlanID);
             var tempDss = MapTitrationEntryListToDoseSuggestionJson(allDsTEs, cp.PlanID);
-            var tempConfirmedHS = MapTitrationEntryListToDoseSuggestionJson(confirmedDsTEs, cp.PlanID);
+            var tempConfirmedDss = MapTitrationEntryListToDoseSuggestionJson(confirmedDsTEs, cp.PlanID);
             var tempAdjustmentIntervals = App.MDCDatabase.GetAdjustmentIntervals(cp.Id);
-            CarePlanJson CareplanString = new CarePlanJson(cp, tempAdjustmentIntervals);
-            string PollTime = TimeUtils.GetTimestampForServer(App.Now);
-            var careplanString = CarePlanJsonSerialize.ToJson(CareplanString);
+            CarePlanJson carePlanJson = new CarePlanJson(cp, tempAdjustmentIntervals);
+            string pollTime = TimeUtils.GetTimestampForServer(App.Now);
+            var careplanString = CarePlanJsonSerialize.ToJson(carePlanJson);
             var tempDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempDss.ToArray());
             var tempDosesString = DoseEntryJsonArraySerialize.ToJson(tempDoses.ToArray());
             var tempFbgsString = BloodGlucoseEntryJsonArraySerialize.ToJson(tempFbgs.ToArray());
-            var tempConfirmedHsString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempConfirmedHS.ToArray());
+            var tempConfirmedDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempConfirmedDss.ToArray());
             var str = App.MDCTitrationManager.RunBasalFlexAdherence(
               careplanString,
               tempDssString,
               tempDosesString,
               tempFbgsString,
-              tempConfirmedHsString,
-              PollTime,
+              tempConfirmedDssString,
+              pollTime,
               true
               );
             var basalEngineHolder = BasalEngineReturnHolder.FromJson(str);
