@@ -58,8 +58,8 @@ namespace MyDoseCoach.Utils
             var message = Strings.fbg_call_and_continue_dialog_message.Replace("@Phone", cp.HcpPhone);
 
             // Cancel has no action. It only closes the dialog.
-            ActionDialogButton buttonRetry = new ActionDialogButton(Strings.CANCEL, null);
-            ActionDialogButton buttonOk = new ActionDialogButton(Strings.CALL, () =>
+            ActionDialogButton buttonCancel = new ActionDialogButton(Strings.CANCEL, null);
+            ActionDialogButton buttonCall = new ActionDialogButton(Strings.CALL, () =>
             {
                 // Dials only on a physical device. On an emulator, tapping Call does nothing.
                 if (Xamarin.Essentials.DeviceInfo.DeviceType == DeviceType.Physical)
@@ -78,7 +78,7 @@ namespace MyDoseCoach.Utils
                 }
             });
 
-            await App.DisplayActions(title, message, buttonOk, buttonRetry);
+            await App.DisplayActions(title, message, buttonCall, buttonCancel);
         }
     }
 }
