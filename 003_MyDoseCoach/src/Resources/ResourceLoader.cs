@@ -36,27 +36,27 @@ namespace MyDoseCoach.Resources
                 // "Data.Foo.Bar.txt" fourth.
                 var fileNameWithoutExt = resourceName.Substring(0, resourceName.Length - fileExt.Length).Replace("/", ".").Replace("\\", ".");
                 resourceName = fileNameWithoutExt + fileExt;
-                if (bfe(fileNameWithoutExt + "-" + platform + "-" + language + fileExt, out string path))
+                if (TryGetFullPath(fileNameWithoutExt + "-" + platform + "-" + language + fileExt, out string path))
                     return path;
-                if (bfe(fileNameWithoutExt + "-" + platform + fileExt, out path))
+                if (TryGetFullPath(fileNameWithoutExt + "-" + platform + fileExt, out path))
                     return path;
-                if (bfe(fileNameWithoutExt + "-" + language + fileExt, out path))
+                if (TryGetFullPath(fileNameWithoutExt + "-" + language + fileExt, out path))
                     return path;
-                if (bfe(resourceName, out path))
+                if (TryGetFullPath(resourceName, out path))
                     return path;
 
                 // not localized (fallback to en)
-                if (bfe(fileNameWithoutExt + "-en" + fileExt, out path))
+                if (TryGetFullPath(fileNameWithoutExt + "-en" + fileExt, out path))
                     return path;
                 // not localized and not english (does not exist)
-                if (bfe(fileNameWithoutExt + "." + language + fileExt, out path))
+                if (TryGetFullPath(fileNameWithoutExt + "." + language + fileExt, out path))
                     return path;
                 return null;
             }
             /// <summary>
             /// Wraps the base suffix lookup; an empty or whitespace result counts as not found.
             /// </summary>
-            private bool bfe(string resName, out string fullPath)
+            private bool TryGetFullPath(string resName, out string fullPath)
             {
                 string thisPath = base.GetEmbeddedResourceFullPath(resName);
                 if (!string.IsNullOrWhiteSpace(thisPath)) { fullPath = thisPath; return true; }
