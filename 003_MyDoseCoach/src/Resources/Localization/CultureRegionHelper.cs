@@ -234,21 +234,20 @@ namespace MyDoseCoach.Resources.Localization
 
         public static string FromAnyCultureToEnglishNumber(string input)
         {
-            string a;
-            a = "";
+            string result = "";
             for (int i = 0; i < input.Length; i++)
             {
                 if (char.IsDigit(input[i]))
                 {
                     // GetNumericValue returns a double such as 7.0, which concatenates as "7".
-                    a += char.GetNumericValue(input, i);
+                    result += char.GetNumericValue(input, i);
                 }
                 else
                 {
-                    a += input[i];
+                    result += input[i];
                 }
             }
-            return a;
+            return result;
         }
 
         public static bool Exists(string name)
