@@ -309,8 +309,8 @@ namespace MyDoseCoach
             if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
             {
                 // Getting the Main Page
-                MainPage n = GetDisplayedPage() as MainPage;
-                if (n != null) n.RefreshPage();
+                MainPage mainPage = GetDisplayedPage() as MainPage;
+                if (mainPage != null) mainPage.RefreshPage();
             }
             // QUICK FIX for resuming page in IOS after entering in background
 
@@ -348,8 +348,8 @@ namespace MyDoseCoach
                     StartedWithNewToken = query;
                     StartedWithNewURL = host;
 
-                    var p = App.GetDisplayedPage();
-                    if (p?.GetType() == typeof(ResourcesPage))
+                    var displayedPage = App.GetDisplayedPage();
+                    if (displayedPage?.GetType() == typeof(ResourcesPage))
                     {
                         await (App.GetDisplayedPage() as ResourcesPage)?.Close();
                     }
