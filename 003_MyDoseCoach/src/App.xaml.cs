@@ -92,7 +92,7 @@ namespace MyDoseCoach
             StatusManager = new AppStatusManager();
             StatusManager.AppStatusChanged += StatusManager_AppStatusChanged;
 
-            ThemesManager.ChangeTheme(Preferences.Get("currentTheme", 3));
+            ThemesManager.ChangeTheme(Preferences.Get("currentTheme", (int)Data.LocalDb.ProductType.Neutral));
         }
 
         private void SetLocationSettings()

@@ -80,7 +80,7 @@ namespace MyDoseCoach.TitrationEngine
             // The latest suggestion whose reason is 0, 1, 2, 3 or 5 counts as the most recent
             // adherent one; reason 4 and any other value are left out. If none match, null is
             // sent.
-            var mostRecentAdherentDs = tempDss.FindAll(x => x.DoseSuggestionReason == 0 || x.DoseSuggestionReason == 1 || x.DoseSuggestionReason == 2 || x.DoseSuggestionReason == 3 || x.DoseSuggestionReason == 5).LastOrDefault();
+            var mostRecentAdherentDs = tempDss.FindAll(x => x.DoseSuggestionReason == SuggestedDoseReasons.HYPOGLYCEMIC_EVENT_OCCURRED || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_HIGH || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_LOW || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_NORMAL || x.DoseSuggestionReason == SuggestedDoseReasons.NEW_CAREPLAN).LastOrDefault();
             var tempAdjustmentIntervals = App.MDCDatabase.GetAdjustmentIntervals(cp.Id);
             CarePlanJson carePlanJson = new CarePlanJson(cp, tempAdjustmentIntervals);
             // This call formats the date with DateFormatForJson, while the other engine calls use

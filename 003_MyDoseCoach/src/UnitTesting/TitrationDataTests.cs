@@ -262,7 +262,7 @@ namespace MyDoseCoach.UnitTesting
             var careplanToActivate = App.MDCDatabase.GetLastCarePlan();
             if(careplanToActivate != null)
             {
-                await App.MDCDatabase.DeactivateActiveCarePlan(8, App.Now, false);
+                await App.MDCDatabase.DeactivateActiveCarePlan((int)CarePlanDeactivationReason.CarePlanDeactivationReasons.PATIENT_ACTIVATED_OTHER_PLAN, App.Now, false);
                 if (careplanToActivate.ActivationDate == null)
                 {
                     careplanToActivate.ActivationDate = App.Now;

@@ -6,18 +6,18 @@ namespace MyDoseCoach.Utils
         {
             // Glucose is accepted from 20 to 600 inclusive; the isFbg flag does not change the
             // bounds.
-            return CheckValue(entry, 20, 600);
+            return CheckValue(entry, Constants.FBGLowBound, Constants.FBGHighBound);
         }
         public static bool IsValidInsulineRange(int entry, bool soliqua)
         {
             // Soliqua doses are limited to 0-99, other insulin to 0-300, both inclusive.
             if (soliqua)
             {
-                return CheckValue(entry, 0, 99);
+                return CheckValue(entry, Constants.DoseLowBound, Constants.DoseHighBoundSoliqua);
             }
             else
             {
-                return CheckValue(entry, 0, 300);
+                return CheckValue(entry, Constants.DoseLowBound, Constants.DoseHighBoundNotSoliqua);
             }
         }
 

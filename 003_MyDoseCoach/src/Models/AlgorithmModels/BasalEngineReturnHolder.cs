@@ -78,8 +78,7 @@ namespace MyDoseCoach.Models.AlgorithmModels
             doseSuggestion.DoseSuggestionReason = this.DsReason;
             // The fraction is dropped toward zero, e.g. 12.9 becomes 12 and -1.5 becomes -1.
             doseSuggestion.DoseSuggestionBaseValue = (int)Math.Truncate(this.DsBaseValue);
-            // DataType 0 is used here in place of the named enum that the factory methods use.
-            doseSuggestion.DataType = 0;
+            doseSuggestion.DataType = (int)Utils.Enums.TitrationEntryDataTypeEnum.DOSE_SUGGESTION;
 
             if(this.Confirmation != null)
             {
