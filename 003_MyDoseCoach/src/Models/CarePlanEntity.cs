@@ -188,7 +188,7 @@ namespace MyDoseCoach.Models
                 }
                 else
                 {
-                    return ((int)HypoBGThreshold).ToStringCulture();
+                    return HypoBGThreshold.ToStringCulture();
                 }
             }
         }
