@@ -442,9 +442,7 @@ namespace MyDoseCoach
                 new DialogButton(DialogButtonEnum.Ok, accept),
                   new DialogButton(DialogButtonEnum.Cancel, cancel));
 
-            var result = await alert.Show(Current.MainPage.Navigation);
-
-            return result;
+            return await alert.Show(Current.MainPage.Navigation);
         }
 
         public static Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)

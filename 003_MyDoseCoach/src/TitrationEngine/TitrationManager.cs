@@ -203,7 +203,7 @@ namespace MyDoseCoach.TitrationEngine
             var tempDosesString = DoseEntryJsonArraySerialize.ToJson(tempDoses.ToArray());
             var tempFbgsString = BloodGlucoseEntryJsonArraySerialize.ToJson(tempFbgs.ToArray());
             var tempConfirmedDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempConfirmedDss.ToArray());
-            var str = App.MDCTitrationManager.RunBasalFlexAdherence(
+            var basalEngineHolder = BasalEngineReturnHolder.FromJson(App.MDCTitrationManager.RunBasalFlexAdherence(
               careplanString,
               tempDssString,
               tempDosesString,
@@ -211,8 +211,7 @@ namespace MyDoseCoach.TitrationEngine
               tempConfirmedDssString,
               pollTime,
               true
-              );
-            var basalEngineHolder = BasalEngineReturnHolder.FromJson(str);
+              ));
             // Read before saving so that a DsToUpdate result can be mapped onto the existing entry
             // instead of creating a new one.
             var currentDoseSuggestion = App.MDCDatabase.GetCurrentDoseSuggestion(cp);

@@ -74,7 +74,7 @@ namespace MyDoseCoach.Models.AlgorithmModels
             // 28800.
             long dailyReadingTime = Convert.ToInt64(TimeSpan.FromSeconds(cp.DailyReadingTime).TotalSeconds);
             // TitrationType is always "fasting" here, whatever the stored plan says.
-            TitrationDetails titDet = new TitrationDetails() 
+            this.TitrationDetails = new TitrationDetails() 
             {
 				TitrationType = "fasting",  
 				DailyDoseTime = dailyDoseTime,
@@ -88,15 +88,13 @@ namespace MyDoseCoach.Models.AlgorithmModels
 				MaxDoseThreshold = cp.MaxDoseThreshold,
 				MinDoseThreshold = cp.MinDoseThreshold
             };
-            this.TitrationDetails = titDet;
 
             List<AdjustmentIntervalJson> intr = new List<AdjustmentIntervalJson>();
             // A null list throws here. An empty list gives an empty adjustmentIntervals, which
             // still satisfies Required.Always. Order follows the input list.
             for (int count = 0; count < intervals.Count; count++) 
             {
-                AdjustmentIntervalJson ii = new AdjustmentIntervalJson(intervals[count]);
-                intr.Add(ii); 
+                intr.Add(new AdjustmentIntervalJson(intervals[count]));
 			}
             this.AdjustmentIntervals = intr;
         }
