@@ -9,8 +9,6 @@ using Xamarin.Forms;
 
 namespace MyDoseCoach.Utils
 {
-    using static PageMode;
-
     /// <summary>
     /// Values follow declaration order, from STATUS_CHECK_NO_INTERNET_ACCESS at 0 to
     /// STATUS_SET_PASSWORD at 23, with STATUS_OK at 20. Inserting a member renumbers every later
