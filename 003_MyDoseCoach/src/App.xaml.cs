@@ -92,7 +92,7 @@ namespace MyDoseCoach
             StatusManager = new AppStatusManager();
             StatusManager.AppStatusChanged += StatusManager_AppStatusChanged;
 
-            ThemesManager.ChangeTheme(Preferences.Get("currentTheme", 3));
+            ThemesManager.ChangeTheme(Preferences.Get("currentTheme", (int)Data.LocalDb.ProductType.Neutral));
         }
 
         private void SetLocationSettings()
@@ -309,8 +309,8 @@ namespace MyDoseCoach
             if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
             {
                 // Getting the Main Page
-                MainPage n = GetDisplayedPage() as MainPage;
-                if (n != null) n.RefreshPage();
+                MainPage mainPage = GetDisplayedPage() as MainPage;
+                if (mainPage != null) mainPage.RefreshPage();
             }
             // QUICK FIX for resuming page in IOS after entering in background
 
@@ -348,8 +348,8 @@ namespace MyDoseCoach
                     StartedWithNewToken = query;
                     StartedWithNewURL = host;
 
-                    var p = App.GetDisplayedPage();
-                    if (p?.GetType() == typeof(ResourcesPage))
+                    var displayedPage = App.GetDisplayedPage();
+                    if (displayedPage?.GetType() == typeof(ResourcesPage))
                     {
                         await (App.GetDisplayedPage() as ResourcesPage)?.Close();
                     }
@@ -442,9 +442,7 @@ namespace MyDoseCoach
                 new DialogButton(DialogButtonEnum.Ok, accept),
                   new DialogButton(DialogButtonEnum.Cancel, cancel));
 
-            var result = await alert.Show(Current.MainPage.Navigation);
-
-            return result;
+            return await alert.Show(Current.MainPage.Navigation);
         }
 
         public static Task<string> DisplayActionSheet(string title, string cancel, string destruction, params string[] buttons)

@@ -37,7 +37,7 @@ namespace MyDoseCoach.TitrationEngine
             var careplanString = CarePlanJsonSerialize.ToJson(carePlan);
             var tempDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempDss.ToArray());
             var fbgString = BloodGlucoseEntryJsonArraySerialize.ToJson(tempFbgs.ToArray());
-            var strHolder = BasalEngineReturnHolder.FromJson(
+            var basalEngineHolder = BasalEngineReturnHolder.FromJson(
               App.MDCTitrationManager.CalculateAdherenceDoseSuggestion(
                 fbgString,
                 careplanString,
@@ -47,13 +47,13 @@ namespace MyDoseCoach.TitrationEngine
               );
             // Nothing is saved unless the engine returns 200 and flags the suggestion as new; any
             // other response leaves the database untouched.
-            if (strHolder.ResponseCode == 200 && strHolder.IsNewDoseSuggestion) // rollback and we need to update, else skip
+            if (basalEngineHolder.ResponseCode == 200 && basalEngineHolder.IsNewDoseSuggestion) // rollback and we need to update, else skip
             {
-                var aie = strHolder.AdjInterval;
+                var aie = basalEngineHolder.AdjInterval;
                 AdjustmentIntervalEntry aieDb = null;
                 if (aie != null)
                     aieDb = App.MDCDatabase.GetAdjustmentIntervalForEntry(cp.Id, aie.MinValue);
-                var tempEntryDs = await strHolder.MapToDoseSuggestion(cp, aieDb);
+                var tempEntryDs = await basalEngineHolder.MapToDoseSuggestion(cp, aieDb);
                 await App.MDCDatabase.SaveTitrationEntry(tempEntryDs);
             }
         }
@@ -80,7 +80,7 @@ namespace MyDoseCoach.TitrationEngine
             // The latest suggestion whose reason is 0, 1, 2, 3 or 5 counts as the most recent
             // adherent one; reason 4 and any other value are left out. If none match, null is
             // sent.
-            var mostRecentAdherentDs = tempDss.FindAll(x => x.DoseSuggestionReason == 0 || x.DoseSuggestionReason == 1 || x.DoseSuggestionReason == 2 || x.DoseSuggestionReason == 3 || x.DoseSuggestionReason == 5).LastOrDefault();
+            var mostRecentAdherentDs = tempDss.FindAll(x => x.DoseSuggestionReason == SuggestedDoseReasons.HYPOGLYCEMIC_EVENT_OCCURRED || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_HIGH || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_LOW || x.DoseSuggestionReason == SuggestedDoseReasons.INTERVAL_COMPLETE_NORMAL || x.DoseSuggestionReason == SuggestedDoseReasons.NEW_CAREPLAN).LastOrDefault();
             var tempAdjustmentIntervals = App.MDCDatabase.GetAdjustmentIntervals(cp.Id);
             CarePlanJson carePlanJson = new CarePlanJson(cp, tempAdjustmentIntervals);
             // This call formats the date with DateFormatForJson, while the other engine calls use
@@ -148,7 +148,7 @@ namespace MyDoseCoach.TitrationEngine
             List<DoseEntryJson> retVal = new List<DoseEntryJson>();
             foreach (TitrationEntry entry in doseEntries)
             {
-                retVal.Add(entry.FromDbToDoseAlgorithJson(cpId));
+                retVal.Add(entry.FromDbToDoseAlgorithmJson(cpId));
             }
             return retVal;
         }
@@ -194,25 +194,24 @@ namespace MyDoseCoach.TitrationEngine
             var tempFbgs = MapTitrationEntryListToFBGJson(fbgTEs, cp.PlanID);
             var tempDoses = MapTitrationEntryListToDoseJson(doseTEs, cp.PlanID);
             var tempDss = MapTitrationEntryListToDoseSuggestionJson(allDsTEs, cp.PlanID);
-            var tempConfirmedHS = MapTitrationEntryListToDoseSuggestionJson(confirmedDsTEs, cp.PlanID);
+            var tempConfirmedDss = MapTitrationEntryListToDoseSuggestionJson(confirmedDsTEs, cp.PlanID);
             var tempAdjustmentIntervals = App.MDCDatabase.GetAdjustmentIntervals(cp.Id);
-            CarePlanJson CareplanString = new CarePlanJson(cp, tempAdjustmentIntervals);
-            string PollTime = TimeUtils.GetTimestampForServer(App.Now);
-            var careplanString = CarePlanJsonSerialize.ToJson(CareplanString);
+            CarePlanJson carePlanJson = new CarePlanJson(cp, tempAdjustmentIntervals);
+            string pollTime = TimeUtils.GetTimestampForServer(App.Now);
+            var careplanString = CarePlanJsonSerialize.ToJson(carePlanJson);
             var tempDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempDss.ToArray());
             var tempDosesString = DoseEntryJsonArraySerialize.ToJson(tempDoses.ToArray());
             var tempFbgsString = BloodGlucoseEntryJsonArraySerialize.ToJson(tempFbgs.ToArray());
-            var tempConfirmedHsString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempConfirmedHS.ToArray());
-            var str = App.MDCTitrationManager.RunBasalFlexAdherence(
+            var tempConfirmedDssString = DoseSuggestionEntryJsonArraySerialize.ToJson(tempConfirmedDss.ToArray());
+            var basalEngineHolder = BasalEngineReturnHolder.FromJson(App.MDCTitrationManager.RunBasalFlexAdherence(
               careplanString,
               tempDssString,
               tempDosesString,
               tempFbgsString,
-              tempConfirmedHsString,
-              PollTime,
+              tempConfirmedDssString,
+              pollTime,
               true
-              );
-            var basalEngineHolder = BasalEngineReturnHolder.FromJson(str);
+              ));
             // Read before saving so that a DsToUpdate result can be mapped onto the existing entry
             // instead of creating a new one.
             var currentDoseSuggestion = App.MDCDatabase.GetCurrentDoseSuggestion(cp);
