@@ -34,7 +34,7 @@ namespace MyDoseCoach.Models
             /// Members are matched by name, so spelling changes affect any code that switches on
             /// them.
             /// </summary>
-            CarePlane,
+            CarePlan,
             Insulin,
             LBS,
             FBG,
@@ -43,12 +43,12 @@ namespace MyDoseCoach.Models
         }
     }
 
-    public class CarePlaneHistoryItem : BaseHistoryItem
+    public class CarePlanHistoryItem : BaseHistoryItem
     {
         /// <summary>
         /// This class is a helper to create a label within the history collection
         /// </summary>
-        public CarePlaneHistoryItem() : base(HistoryItemType.CarePlane)
+        public CarePlanHistoryItem() : base(HistoryItemType.CarePlan)
         {
 
         }

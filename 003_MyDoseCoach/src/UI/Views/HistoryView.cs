@@ -126,7 +126,7 @@ namespace MyDoseCoach.UI.Views
 
                             if (carePlanEntries != null)
                             {
-                                var carePlanItem = new CarePlaneHistoryItem();
+                                var carePlanItem = new CarePlanHistoryItem();
 
                                 // Without an activation date the item keeps its default Date.
                                 if (carePlanEntries.ActivationDate.HasValue)
@@ -195,11 +195,11 @@ namespace MyDoseCoach.UI.Views
             var lbsTemplate = new DataTemplate(LoadLbsTemplate);
             var insulinTemplate = new DataTemplate(LoadInsulinTemplate);
             var newDoseCycleTemplate = new DataTemplate(LoadNewDoseCycleTemplate);
-            var carePlaneTemplate = new DataTemplate(LoadCarePlaneTemplate);
+            var carePlanTemplate = new DataTemplate(LoadCarePlanTemplate);
 
             var dataTemplateSelector = new HistoryDataTemplateSelector
             {
-                CarePlaneTemplate = carePlaneTemplate,
+                CarePlanTemplate = carePlanTemplate,
                 FBGTemplate = fbgTemplate,
                 InsulinTemplate = insulinTemplate,
                 LBSTemplate = lbsTemplate,
@@ -214,7 +214,7 @@ namespace MyDoseCoach.UI.Views
             resources.Add("lbsTemplate", lbsTemplate);
             resources.Add("insulinTemplate", insulinTemplate);
             resources.Add("newDoseCycleTemplate", newDoseCycleTemplate);
-            resources.Add("carePlaneTemplate", carePlaneTemplate);
+            resources.Add("carePlanTemplate", carePlanTemplate);
             resources.Add("dataTemplateSelector", dataTemplateSelector);
             Resources = resources;
 
@@ -728,7 +728,7 @@ namespace MyDoseCoach.UI.Views
 			return grid;
 		}
 
-		private View LoadCarePlaneTemplate()
+		private View LoadCarePlanTemplate()
 		{
 			var grid = new Grid();
 			grid.BindingContextChanged += Template_BindingContextChanged;
@@ -769,7 +769,7 @@ namespace MyDoseCoach.UI.Views
 	/// </summary>
 	public class HistoryDataTemplateSelector : DataTemplateSelector
 	{
-		public DataTemplate CarePlaneTemplate { get; set; }
+		public DataTemplate CarePlanTemplate { get; set; }
 		public DataTemplate InsulinTemplate { get; set; }
 		public DataTemplate LBSTemplate { get; set; }
 		public DataTemplate FBGTemplate { get; set; }
@@ -782,8 +782,8 @@ namespace MyDoseCoach.UI.Views
 			// back to NoInfoTemplate.
 			switch ((item as BaseHistoryItem).ModelType)
 			{
-				case BaseHistoryItem.HistoryItemType.CarePlane:
-					return CarePlaneTemplate;
+				case BaseHistoryItem.HistoryItemType.CarePlan:
+					return CarePlanTemplate;
 
 				case BaseHistoryItem.HistoryItemType.Insulin:
 					return InsulinTemplate;
