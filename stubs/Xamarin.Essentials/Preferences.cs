@@ -151,7 +151,12 @@ namespace Xamarin.Essentials
             var map = new XElement("map", values.Select(pair => pair.Value.Key == "string"
                 ? new XElement("string", new XAttribute("name", pair.Key), pair.Value.Value)
                 : new XElement(pair.Value.Key, new XAttribute("name", pair.Key), new XAttribute("value", pair.Value.Value))));
-            string path = FilePath();
+            ReplaceFile(FilePath(), map);
+        }
+
+        /// <summary>Writes the map as the file at path, replacing it whole.</summary>
+        internal static void ReplaceFile(string path, XElement map)
+        {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             // Written beside and moved in, as Android replaces a preference file whole, so a reader
             // never sees it half written.

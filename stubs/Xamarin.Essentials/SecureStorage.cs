@@ -1,7 +1,8 @@
 // Stands in for Xamarin.Essentials SecureStorage. On Android its values are sealed with a key that
 // the Android Keystore holds, outside the app's data and preferences. The stand-in device has no
 // keystore: the values are kept in DIR/keystore/secure_storage.xml, a folder of the device's own
-// beside the app's files and shared_prefs (DIR as for Preferences), read once, written whole.
+// beside the app's files and shared_prefs (DIR as for Preferences), read once, replaced whole as
+// Preferences replaces its file.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -32,9 +33,7 @@ namespace Xamarin.Essentials
             {
                 Load();
                 values[key] = value;
-                string path = FilePath();
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                new XElement("map", values.Select(pair => new XElement("string", new XAttribute("name", pair.Key), pair.Value))).Save(path);
+                Preferences.ReplaceFile(FilePath(), new XElement("map", values.Select(pair => new XElement("string", new XAttribute("name", pair.Key), pair.Value))));
             }
             return Task.CompletedTask;
         }
