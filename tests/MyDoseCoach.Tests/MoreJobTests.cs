@@ -137,6 +137,12 @@ namespace MyDoseCoach.Tests
             device.WaitFor("Do you want to sign out?");
             device.Tap("OK");
             device.WaitFor("Forgot password?");
+
+            // Signing in again with the right password brings Home back over the Sign in page.
+            device.Type("Password:", Password);
+            device.WaitFor("Password: *");
+            device.Tap("Sign in");
+            JobFlows.Home(device);
         }
 
         [Fact]

@@ -17,8 +17,9 @@ namespace MyDoseCoach.Managers.Navigation
             // same MainPage only when called from the UI thread.
             Logger.LogInformation("MainPage Type", "HomeCoordinator Start", Application.Current.MainPage?.GetType());
             //if the App is already initialized then Starts shouldn't initialize another Main Page
-            // The home page is the root of the navigation page set below.
-            if ((Application.Current.MainPage as NavigationPage)?.RootPage?.GetType() == typeof(MainPage))
+            // The home page is the root of the navigation page set below; it is kept only while it
+            // is on top, so a Sign in page pushed over it after sign-out is replaced by the home.
+            if ((Application.Current.MainPage as NavigationPage)?.CurrentPage?.GetType() == typeof(MainPage))
                 return;
 
             // The root page is swapped on the main thread because Start may be called from a
