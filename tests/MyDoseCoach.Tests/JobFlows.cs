@@ -46,6 +46,14 @@ namespace MyDoseCoach.Tests
             device.Tap("Set password");
         }
 
+        /// <summary>The Sign in page of a plan with mobile authentication.</summary>
+        public static void SignIn(DeviceSession device, string password)
+        {
+            device.Type("Password:", password);
+            device.WaitFor("Password: *");
+            device.Tap("Sign in");
+        }
+
         /// <summary>
         /// From a confirmed identity through the terms, privacy, research consent and the
         /// onboarding wizard to the home screen of the activated plan.

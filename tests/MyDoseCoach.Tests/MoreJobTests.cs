@@ -139,9 +139,7 @@ namespace MyDoseCoach.Tests
             device.WaitFor("Forgot password?");
 
             // Signing in again with the right password brings Home back over the Sign in page.
-            device.Type("Password:", Password);
-            device.WaitFor("Password: *");
-            device.Tap("Sign in");
+            JobFlows.SignIn(device, Password);
             JobFlows.Home(device);
         }
 

@@ -119,11 +119,11 @@ namespace MyDoseCoach.Tests
             Assert.Contains("Forgot password?", signIn);
             // A phone with no biometric sensor gets no fingerprint button.
             Assert.DoesNotContain("[button", signIn);
-            SignIn(device, "Wrong#2024");
+            JobFlows.SignIn(device, "Wrong#2024");
             device.WaitFor("The password is not correct.");
             device.Tap("Cancel");
             device.WaitFor("Sign in");
-            SignIn(device, "Secret#2024");
+            JobFlows.SignIn(device, "Secret#2024");
             device.WaitFor("# My Dose Coach");
         }
 
@@ -147,7 +147,7 @@ namespace MyDoseCoach.Tests
             device.WaitFor("Your password has been reset. Please sign in with the temporary password you received.");
             device.Tap("OK");
             device.WaitFor("Sign in");
-            SignIn(device, server.WaitForLine("temporary password: ").Split(' ').Last());
+            JobFlows.SignIn(device, server.WaitForLine("temporary password: ").Split(' ').Last());
             JobFlows.SetPassword(device, "Newer#2025");
             device.WaitFor("# My Dose Coach");
 
@@ -187,13 +187,6 @@ namespace MyDoseCoach.Tests
         }
 
         static void MobileAuthentication(JObject seed) => seed["carePlan"]["mobileAuthenticationActive"] = true;
-
-        static void SignIn(DeviceSession device, string password)
-        {
-            device.Type("Password:", password);
-            device.WaitFor("Password: *");
-            device.Tap("Sign in");
-        }
 
         /// <summary>
         /// Registers and activates a plan with mobile authentication on the test's phone, then
